@@ -34,7 +34,7 @@ public class ActionLog : MonoBehaviour
         return Instance.logs;
     }
 
-    public static object GetValue(string key)
+    public static dynamic GetValue(string key)
     {
         // A missing key returns a boxed false rather than null.
         if(Instance.logValue.TryGetValue(key, out object value) == false)

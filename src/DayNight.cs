@@ -20,7 +20,7 @@ public class DayNight : MonoBehaviour
         // Ticks once up front so GameTime.daycircle is computed before the first light evaluation.
         GameTime.TickTack((int)timescale.x, (int)timescale.y, (int)timescale.z, (int)timescale.w);
         date = GameTime.StringDate();
-        daycircle = GameTime.daycircle / 1440f;
+        daycircle = GameTime.daycircle;
         dir_light.intensity = intensityCurve.Evaluate(daycircle);
         StartCoroutine(Tick());
     }

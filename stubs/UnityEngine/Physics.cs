@@ -1,0 +1,259 @@
+// Stand-in for the Unity engine: top-down 2D physics with box-shaped colliders and no gravity.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode2D { Force, Impulse }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public float angularVelocity;
+        public float mass = 1;
+        public float drag;
+        public float angularDrag = 0.05f;
+        public float gravityScale = 1;
+        public bool isKinematic;
+        public bool freezeRotation;
+
+        public Vector2 position { get => transform.position; set => transform.position = value; }
+        public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0, 0, value); }
+
+        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
+        public void AddForce(Vector2 force, ForceMode2D mode)
+        {
+            if (isKinematic) return;
+            velocity += force / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1);
+        }
+        public void AddTorque(float torque) => AddTorque(torque, ForceMode2D.Force);
+        public void AddTorque(float torque, ForceMode2D mode)
+        {
+            if (isKinematic || freezeRotation) return;
+            angularVelocity += torque / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1) * Mathf.Rad2Deg;
+        }
+        public void MovePosition(Vector2 p) => position = p;
+    }
+
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+        public Vector2 offset;
+        internal virtual Vector2 Size => Vector2.one;
+
+        public Rigidbody2D attachedRigidbody
+        {
+            get
+            {
+                for (var t = transform; t != null; t = t.parent)
+                    if (t.GetComponent<Rigidbody2D>() is Rigidbody2D rb) return rb;
+                return null;
+            }
+        }
+
+        internal Vector2 Center
+        {
+            get
+            {
+                var s = transform.lossyScale;
+                return (Vector2)transform.position + new Vector2(offset.x * s.x, offset.y * s.y);
+            }
+        }
+        internal Vector2 Half
+        {
+            get
+            {
+                var s = transform.lossyScale;
+                return new Vector2(Mathf.Abs(Size.x * s.x), Mathf.Abs(Size.y * s.y)) / 2;
+            }
+        }
+        internal bool Live => !IsDead && enabled && gameObject.activeInHierarchy;
+        public bool OverlapPoint(Vector2 p)
+        {
+            var d = p - Center;
+            return Mathf.Abs(d.x) <= Half.x && Mathf.Abs(d.y) <= Half.y;
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+        internal override Vector2 Size => size;
+    }
+
+    public class CapsuleCollider2D : Collider2D
+    {
+        public Vector2 size = new Vector2(0.5f, 1);
+        internal override Vector2 Size => size;
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius = 0.5f;
+        internal override Vector2 Size => new Vector2(radius * 2, radius * 2);
+    }
+
+    public class Collision2D
+    {
+        public Collider2D collider { get; internal set; }
+        public Collider2D otherCollider { get; internal set; }
+        public Vector2 relativeVelocity { get; internal set; }
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
+        public Rigidbody2D rigidbody => collider.attachedRigidbody;
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider;
+        public Vector2 point;
+        public Vector2 normal;
+        public float distance;
+        public Transform transform => collider != null ? collider.transform : null;
+        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
+        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+    }
+
+    public static class Physics2D
+    {
+        internal static readonly Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
+        private const float skin = 0.01f;
+
+        private static List<Collider2D> Colliders() =>
+            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider2D>().Where(c => c.Live).ToList();
+
+        private static bool Overlap(Collider2D a, Collider2D b, float margin)
+        {
+            var d = a.Center - b.Center;
+            return Mathf.Abs(d.x) < a.Half.x + b.Half.x + margin && Mathf.Abs(d.y) < a.Half.y + b.Half.y + margin;
+        }
+
+        internal static void Simulate(float dt)
+        {
+            var bodies = Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody2D>().Where(r => !r.IsDead).ToList();
+            foreach (var rb in bodies.Where(r => !r.isKinematic))
+            {
+                rb.velocity *= 1 / (1 + rb.drag * dt);
+                rb.angularVelocity *= 1 / (1 + rb.angularDrag * dt);
+                if (rb.velocity.sqrMagnitude > 0) rb.transform.position += (Vector3)(rb.velocity * dt);
+                if (rb.angularVelocity != 0) rb.transform.Rotate(0, 0, rb.angularVelocity * dt);
+            }
+
+            var colliders = Colliders();
+            var now = new Dictionary<(Collider2D, Collider2D), bool>();
+            var entered = new List<(Collider2D a, Collider2D b, bool trigger, Vector2 relative)>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    var a = colliders[i]; var b = colliders[j];
+                    var ra = a.attachedRigidbody; var rb = b.attachedRigidbody;
+                    if (ra != null && ra == rb) continue;
+                    if (!Overlap(a, b, skin)) continue;
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    now[(a, b)] = trigger;
+                    var relative = (ra != null ? ra.velocity : Vector2.zero) - (rb != null ? rb.velocity : Vector2.zero);
+                    entered.Add((a, b, trigger, relative));
+                    if (!trigger) Separate(a, b, ra, rb);
+                }
+            }
+
+            foreach (var (a, b, trigger, relative) in entered)
+            {
+                bool stay = contacts.TryGetValue((a, b), out var was) && was == trigger;
+                if (trigger)
+                {
+                    Send(a, b, stay ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+                }
+                else
+                {
+                    var name = stay ? "OnCollisionStay2D" : "OnCollisionEnter2D";
+                    Engine.SendMessage(a.gameObject, name, new Collision2D { collider = b, otherCollider = a, relativeVelocity = relative });
+                    Engine.SendMessage(b.gameObject, name, new Collision2D { collider = a, otherCollider = b, relativeVelocity = -relative });
+                }
+            }
+            foreach (var pair in contacts.Where(p => !now.ContainsKey(p.Key)).ToList())
+            {
+                var (a, b) = pair.Key;
+                if (!a.Live || !b.Live) continue;
+                if (pair.Value) Send(a, b, "OnTriggerExit2D");
+                else
+                {
+                    Engine.SendMessage(a.gameObject, "OnCollisionExit2D", new Collision2D { collider = b, otherCollider = a });
+                    Engine.SendMessage(b.gameObject, "OnCollisionExit2D", new Collision2D { collider = a, otherCollider = b });
+                }
+            }
+            contacts.Clear();
+            foreach (var p in now) contacts[p.Key] = p.Value;
+        }
+
+        private static void Send(Collider2D a, Collider2D b, string message)
+        {
+            if (!a.IsDead && !b.IsDead) Engine.SendMessage(a.gameObject, message, b);
+            if (!a.IsDead && !b.IsDead) Engine.SendMessage(b.gameObject, message, a);
+        }
+
+        /// <summary>Pushes a moving body out of a solid collider along the shallower axis.</summary>
+        private static void Separate(Collider2D a, Collider2D b, Rigidbody2D ra, Rigidbody2D rb)
+        {
+            bool move_a = ra != null && !ra.isKinematic;
+            bool move_b = rb != null && !rb.isKinematic;
+            if (!move_a && !move_b) return;
+            var d = a.Center - b.Center;
+            float px = a.Half.x + b.Half.x - Mathf.Abs(d.x);
+            float py = a.Half.y + b.Half.y - Mathf.Abs(d.y);
+            if (px <= 0 || py <= 0) return;
+            Vector2 push = px < py ? new Vector2(Mathf.Sign(d.x) * px, 0) : new Vector2(0, Mathf.Sign(d.y) * py);
+            float share = move_a && move_b ? 0.5f : 1;
+            if (move_a) { ra.transform.position += (Vector3)(push * share); Stop(ra, push); }
+            if (move_b) { rb.transform.position -= (Vector3)(push * share); Stop(rb, -push); }
+        }
+
+        private static void Stop(Rigidbody2D body, Vector2 push)
+        {
+            if (push.x != 0 && Mathf.Sign(body.velocity.x) != Mathf.Sign(push.x)) body.velocity = new Vector2(0, body.velocity.y);
+            if (push.y != 0 && Mathf.Sign(body.velocity.y) != Mathf.Sign(push.y)) body.velocity = new Vector2(body.velocity.x, 0);
+        }
+
+        private static bool InMask(Collider2D c, int mask) => (mask & (1 << c.gameObject.layer)) != 0;
+
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) => OverlapCircleAll(point, radius, ~0);
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layer_mask) =>
+            Colliders().Where(c => InMask(c, layer_mask)).Where(c =>
+            {
+                var d = point - c.Center;
+                var nearest = new Vector2(Mathf.Clamp(d.x, -c.Half.x, c.Half.x), Mathf.Clamp(d.y, -c.Half.y, c.Half.y));
+                return (d - nearest).sqrMagnitude <= radius * radius;
+            }).ToArray();
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, Mathf.Infinity, ~0);
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, ~0);
+        /// <summary>The nearest collider on the mask's layers along the ray; one holding the origin is hit at distance 0.</summary>
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layer_mask)
+        {
+            var hit = new RaycastHit2D { distance = Mathf.Infinity };
+            var dir = direction.normalized;
+            foreach (var c in Colliders().Where(c => InMask(c, layer_mask)))
+            {
+                var min = c.Center - c.Half; var max = c.Center + c.Half;
+                float enter = 0, exit = distance;
+                bool miss = false;
+                for (int axis = 0; axis < 2 && !miss; axis++)
+                {
+                    float o = axis == 0 ? origin.x : origin.y, v = axis == 0 ? dir.x : dir.y;
+                    float lo = axis == 0 ? min.x : min.y, hi = axis == 0 ? max.x : max.y;
+                    if (Mathf.Abs(v) < 1e-8f) { if (o < lo || o > hi) miss = true; continue; }
+                    float t1 = (lo - o) / v, t2 = (hi - o) / v;
+                    enter = Mathf.Max(enter, Mathf.Min(t1, t2));
+                    exit = Mathf.Min(exit, Mathf.Max(t1, t2));
+                    if (enter > exit) miss = true;
+                }
+                if (miss || enter >= hit.distance) continue;
+                hit = new RaycastHit2D { collider = c, distance = enter, point = origin + dir * enter, normal = -dir };
+            }
+            if (hit.collider == null) hit.distance = 0;
+            return hit;
+        }
+    }
+}
