@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public partial class World
 {
-    public GameObject player, camera, manager, canvas, inventory, messages;
+    public GameObject player, camera, manager, canvas, inventory, messages, item_menu;
     public Sprite blank = new Sprite("blank");
 
     partial void BuildWorldObjects();
@@ -16,6 +16,11 @@ public partial class World
     partial void BuildCars();
     partial void BuildEnemies();
     partial void BuildEnvironment();
+    partial void AfterStartWorldObjects();
+    partial void AfterStartCombat();
+    partial void AfterStartCars();
+    partial void AfterStartEnemies();
+    partial void AfterStartEnvironment();
 
     private void BuildScene()
     {
@@ -36,7 +41,8 @@ public partial class World
         view_collider.isTrigger = true;
         view_collider.size = new Vector2(17.8f, 1);
 
-        player = Make("Player", null, typeof(Rigidbody2D), typeof(CapsuleCollider2D), typeof(PlayerMove), typeof(PlayerHaracteristics));
+        player = Make("Player", null, typeof(Rigidbody2D), typeof(CapsuleCollider2D), typeof(PlayerMove), typeof(PlayerHaracteristics),
+            typeof(WeaponController));
         player.tag = "Player";
         player.layer = 8;
         player.GetComponent<Rigidbody2D>().gravityScale = 0;
@@ -53,6 +59,10 @@ public partial class World
             var g = Make(group.Key, character);
             foreach (var piece in group.Value) Make(piece, g, typeof(SpriteRenderer)).SetActive(false);
         }
+
+        var weapon_controller = player.GetComponent<WeaponController>();
+        weapon_controller.playerMove = player.GetComponent<PlayerMove>();
+        weapon_controller.animation_controller = character.GetComponent<AnimationController>();
 
         var camera_controller = camera.GetComponent<CameraController>();
         camera_controller.target = player.transform;
@@ -97,6 +107,7 @@ public partial class World
         var pick_up = manager.GetComponent<PickUp>();
         Set(pick_up, "inventoryManager", inventory_manager);
         inventory_manager.player = player;
+        inventory_manager.weaponController = player.GetComponent<WeaponController>();
         inventory = Ui("Inventory", canvas, 960, 540, typeof(Image));
         var drop_panel = Ui("drop panel", canvas, 1700, 540, typeof(Image));
         drop_panel.SetActive(false);
@@ -113,6 +124,25 @@ public partial class World
         item_collider.size = new Vector2(0.3f, 0.3f);
         var drop_slot = MakeSlot("DropSlot", prefabs, 0, 0, ItemType.none);
         drop_slot.gameObject.SetActive(false);
+
+        item_menu = Ui("ItemMenu", canvas, 960, 300, typeof(Image), typeof(ItemMenu));
+        var use_button = Ui("UseButton", item_menu, 960, 330, typeof(Image), typeof(Button));
+        Ui("Label", use_button, 960, 330, typeof(Text));
+        Ui("DropButton", item_menu, 960, 300, typeof(Image), typeof(Button));
+        Ui("InfoButton", item_menu, 960, 270, typeof(Image), typeof(Button));
+        var description = Ui("Description", canvas, 300, 540, typeof(Image));
+        var item_menu_script = item_menu.GetComponent<ItemMenu>();
+        item_menu_script.ph = player.GetComponent<PlayerHaracteristics>();
+        item_menu_script.inventoryManager = inventory_manager;
+        item_menu_script.descriptionPanel = description;
+        item_menu_script.item_icon = Ui("Icon", description, 300, 600, typeof(Image)).GetComponent<Image>();
+        item_menu_script.item_name = Ui("Name", description, 300, 560, typeof(Text)).GetComponent<Text>();
+        item_menu_script.item_amount = Ui("Count", description, 300, 530, typeof(Text)).GetComponent<Text>();
+        item_menu_script.item_durability = Ui("Durability", description, 300, 500, typeof(Text)).GetComponent<Text>();
+        item_menu_script.item_description = Ui("About", description, 300, 470, typeof(Text)).GetComponent<Text>();
+        description.SetActive(false);
+        item_menu.SetActive(false);
+        inventory_manager.item_menu_panel = item_menu;
 
         Set(inventory_manager, "inventory_panel", inventory);
         Set(inventory_manager, "drop_list", drop_list.transform);
@@ -140,10 +170,12 @@ public partial class World
     {
         InventoryManager.instSpawnItem(items["apple"], 3, 100, 0, new Vector2(0.3f, 0));
         InventoryManager.instSpawnItem(items["water bottle"], 1, 100, 0, new Vector2(-4, 3));
-        AfterStartJobs();
+        AfterStartWorldObjects();
+        AfterStartCombat();
+        AfterStartCars();
+        AfterStartEnemies();
+        AfterStartEnvironment();
     }
-
-    partial void AfterStartJobs();
 
     private T MakeItem<T>(string name, ItemType type, int max, bool stacable = true, bool durability = false) where T : Item
     {
