@@ -30,7 +30,7 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => o != null;
-        public override bool Equals(object other) => other is Object o ? this == o : other == null && IsDead;
+        public override bool Equals(object other) => ReferenceEquals(this, other) || (other == null && IsDead);
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().FullName + ")";
 

@@ -123,12 +123,6 @@ namespace UnityEngine
         private static List<Collider2D> Colliders() =>
             Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider2D>().Where(c => c.Live).ToList();
 
-        private static bool Overlap(Collider2D a, Collider2D b, float margin)
-        {
-            var d = a.Center - b.Center;
-            return Mathf.Abs(d.x) < a.Half.x + b.Half.x + margin && Mathf.Abs(d.y) < a.Half.y + b.Half.y + margin;
-        }
-
         internal static void Simulate(float dt)
         {
             var bodies = Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody2D>().Where(r => !r.IsDead).ToList();
@@ -140,21 +134,24 @@ namespace UnityEngine
                 if (rb.angularVelocity != 0) rb.transform.Rotate(0, 0, rb.angularVelocity * dt);
             }
 
-            var colliders = Colliders();
+            // Each collider's box and body once a step; pairs are swept along x.
+            var boxes = Colliders().Select(c => (c, center: c.Center, half: c.Half, body: c.attachedRigidbody))
+                .OrderBy(b => b.center.x - b.half.x).ToList();
             var now = new Dictionary<(Collider2D, Collider2D), bool>();
             var entered = new List<(Collider2D a, Collider2D b, bool trigger, Vector2 relative)>();
-            for (int i = 0; i < colliders.Count; i++)
+            for (int i = 0; i < boxes.Count; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                var (a, ca, ha, ra) = boxes[i];
+                for (int j = i + 1; j < boxes.Count && boxes[j].center.x - boxes[j].half.x < ca.x + ha.x + skin; j++)
                 {
-                    var a = colliders[i]; var b = colliders[j];
-                    var ra = a.attachedRigidbody; var rb = b.attachedRigidbody;
+                    var (b, cb, hb, rb) = boxes[j];
                     if (ra != null && ra == rb) continue;
-                    if (!Overlap(a, b, skin)) continue;
+                    if (Mathf.Abs(ca.y - cb.y) >= ha.y + hb.y + skin || Mathf.Abs(ca.x - cb.x) >= ha.x + hb.x + skin) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
-                    now[(a, b)] = trigger;
+                    var key = a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
+                    now[key] = trigger;
                     var relative = (ra != null ? ra.velocity : Vector2.zero) - (rb != null ? rb.velocity : Vector2.zero);
-                    entered.Add((a, b, trigger, relative));
+                    entered.Add((key.Item1, key.Item2, trigger, key.Item1 == a ? relative : -relative));
                     if (!trigger) Separate(a, b, ra, rb);
                 }
             }
@@ -236,7 +233,8 @@ namespace UnityEngine
             var dir = direction.normalized;
             foreach (var c in Colliders().Where(c => InMask(c, layer_mask)))
             {
-                var min = c.Center - c.Half; var max = c.Center + c.Half;
+                var center = c.Center; var half = c.Half;
+                var min = center - half; var max = center + half;
                 float enter = 0, exit = distance;
                 bool miss = false;
                 for (int axis = 0; axis < 2 && !miss; axis++)
