@@ -129,7 +129,7 @@ public class CarController : MonoBehaviour, IInteract
         {
             if (t.gameObject.activeSelf == true)
             {
-                new_transform = t.TransformPoint(t.localPosition);
+                new_transform = t.position;
                 break;
             }
         }
