@@ -96,7 +96,7 @@ public class Plant : MonoBehaviour, IInteract
         (p as Transform).GetChild(0).GetComponent<AnimationController>().Interact(3);
         if (!dont_destroy)
         {
-            Destroy(gameObject);
+            Destroy(gameObject, 3);
         }
         else
         {

@@ -550,7 +550,7 @@ public class Slot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
                         {
                             trash = summ - item.item_max_amount;
                             amount = trash;
-                            local_io.amount = trash;
+                            if (is_drop_slot) { local_io.amount = trash; }
                             selectedSlot.amount = item.item_max_amount;
                             RefreshText();
                         }
