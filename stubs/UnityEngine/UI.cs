@@ -14,6 +14,8 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
+        /// <summary>A clone's own event, holding the same listeners, as Instantiate makes it.</summary>
+        internal object Copy() { var copy = (UnityEvent)Activator.CreateInstance(GetType()); copy.listeners.AddRange(listeners); return copy; }
     }
 
     public class UnityEvent<T0>
