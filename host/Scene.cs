@@ -37,6 +37,7 @@ public partial class World
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0, 0, -10);
         var view = Make("view", camera, typeof(FieldOfView));
+        view.layer = 2; // Ignore Raycast: the view trigger must not block the zombies' sight rays
         var view_collider = view.AddComponent<BoxCollider2D>();
         view_collider.isTrigger = true;
         view_collider.size = new Vector2(17.8f, 1);

@@ -216,6 +216,8 @@ public class AIBase : MonoBehaviour
 
         agent.speed = UnityEngine.Random.Range(0, 1) == 0 ? walk_speed : run_speed;
         MoveTo(pos);
+        // Moving from now on; else the next Updater starts Idle, whose wait holds the agent at speed 0.
+        movement = true;
     }
 
 

@@ -100,6 +100,8 @@ public class EnemyController : MonoBehaviour, Ienemy
 
         // SpawnDrop destroys this object, so it waits for the death animation's die event.
         animator.die += SpawnDrop;
+        // Hits reach the hitbox on the first child, as for EnemyBase.
+        transform.GetChild(0).GetComponent<HitColl>().TakedDamageHandle += TakeDamage;
 
         StopRun();
 

@@ -1,0 +1,215 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>J23 zombie, J24 zombie kinds, J25 alert, J26 older enemies, J27 player health (the pen at x 30..60).</summary>
+public class EnemiesTests
+{
+    private static Play At(float x, float y, params string[] commands)
+    {
+        var play = new Play();
+        play.Find("Player").transform.position = new Vector3(x, y);
+        return play.Do(commands);
+    }
+
+    private static int Count(string name, float below = 100) =>
+        Object.FindObjectsOfType<GameObject>().Count(g => g.name == name && g.transform.position.y < below);
+
+    private static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector2.Distance(expected, actual) < 0.05f, expected + " != " + actual);
+
+    [Fact]
+    public void J23_zombie_notices_chases_punches_bleeds_and_dies_into_drop_and_corpse()
+    {
+        var play = At(34, 3, "wait 1.5");
+        var zed = play.Get<AIBase>("Zombie");
+        Assert.True(zed.player_noticed);
+        Assert.True(Vector2.Distance(zed.transform.position, new Vector2(34, 3)) <= 1.5f);
+        Assert.StartsWith("Zombie punch", play.Get<SpriteRenderer>("Zombie body").sprite.name);
+        Assert.InRange(play.Get<PlayerHaracteristics>("Player").player_health, 91, 95);
+        Assert.NotNull(zed.transform.Find("Blood(Clone)"));
+
+        play.Do("call \"Zombie body\" HitColl.TakeDamage 40");
+        Assert.Equal(31, zed.health);
+        Assert.Contains(play.Find("Messages").GetComponentsInChildren<Text>(), t => t.text == "39");
+        play.Do("call \"Zombie body\" HitColl.TakeDamage 40", "wait 0.9");
+        Assert.True(zed != null);
+        play.Do("wait 0.2");
+        Assert.True(zed == null);
+        var corpse = play.Find("Zombie");
+        Assert.StartsWith("Zombie dead", corpse.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Contains(Object.FindObjectsOfType<ItemObject>(), i => i.item.name == "apple" && i.transform.position == corpse.transform.position);
+    }
+
+    [Fact]
+    public void J23_zombies_wander_inside_their_cells_and_lose_the_player_behind_a_wall()
+    {
+        var play = At(34, 3.5f, "wait 0.6");
+        var zed = play.Get<AIBase>("Zombie");
+        Assert.True(zed.player_noticed);
+        play.Find("Player").transform.position = new Vector3(39.5f, 8);
+        play.Do("wait 1.1");
+        Assert.False(zed.player_noticed);
+
+        // Idle heads for the wall its ray hits, never for 0,0 (the player is put back in the corridor).
+        play.Find("Player").transform.position = new Vector3(45, 0);
+        play.Do("wait 60");
+        foreach (var (name, x) in new[] { ("Screamer", 41f), ("Shooter", 49f), ("Toxic", 56f), ("Walker", 34f), ("Crawler", 41f), ("Screaming Crawler", 49f), ("Toxic Crawler", 56f) })
+        {
+            var p = play.Find(name).transform.position;
+            Assert.True(Mathf.Abs(p.x - x) < 3.5f && Mathf.Abs(p.y) > 1.5f && Mathf.Abs(p.y) < 9.5f, name + " at " + p);
+        }
+    }
+
+    [Fact]
+    public void J23_J25_alerts_draw_only_zombies_that_have_not_noticed_and_last_a_second()
+    {
+        var play = new Play("wait 0.1");
+        var zed = play.Get<AIBase>("Zombie");
+        var screamer = play.Get<ZedScreamerAi>("Screamer");
+        var blast = new GameObject("Blast", typeof(BoxCollider2D)) { layer = 11 };
+        blast.GetComponent<BoxCollider2D>().isTrigger = true;
+        blast.transform.position = new Vector3(36, 7.5f);
+        play.Do("wait 1");
+        Near(blast.transform.position, zed.agent.destination);
+        Assert.True(zed.transform.position.x > 34.5f);
+
+        blast.transform.position = new Vector3(41, 7.5f);
+        play.Do("wait 0.1");
+        Assert.True(Vector2.Distance(screamer.agent.destination, blast.transform.position) > 1);
+
+        play.Find("Player").transform.position = zed.transform.position + new Vector3(0, -2);
+        play.Do("wait 0.6");
+        Assert.True(zed.player_noticed);
+        blast.transform.position = zed.transform.position + new Vector3(2.5f, 0);
+        play.Do("wait 0.1");
+        Assert.NotEqual(blast.transform.position.x, zed.agent.destination.x);
+
+        Object.Instantiate(play.world.prefabs.transform.Find("AngryTo").gameObject, new Vector3(34, -5), Quaternion.identity);
+        play.Do("wait 0.9");
+        Assert.Equal(1, Count("AngryTo(Clone)"));
+        play.Do("wait 0.2");
+        Assert.Equal(0, Count("AngryTo(Clone)"));
+    }
+
+    [Fact]
+    public void J24_shooter_fires_its_magazine_at_the_player_then_reloads_for_5_s()
+    {
+        var play = At(49, 4.2f, "wait 3.5");
+        var health = play.Get<PlayerHaracteristics>("Player");
+        Assert.Equal(0, (int)play.Field("Shooter", "ZedShooterAi", "ammo"));
+        Assert.Equal(70, health.player_health);
+        play.Do("wait 3.5");
+        Assert.Equal(70, health.player_health);
+        play.Do("wait 1.5");
+        Assert.InRange(health.player_health, 50, 60);
+    }
+
+    [Fact]
+    public void J24_screamer_screams_and_stands_toxic_keeps_one_cloud_and_leaves_one()
+    {
+        var play = At(41, 4, "wait 0.7");
+        var screamer = play.Get<ZedScreamerAi>("Screamer");
+        var at = screamer.transform.position;
+        Assert.Equal("screamed", play.Get<Animator>("Screamer body").last_trigger);
+        Assert.Equal(1, Count("AngryTo(Clone)"));
+        play.Do("wait 9");
+        Assert.Equal(0, Count("AngryTo(Clone)"));
+        Assert.Equal(at, screamer.transform.position);
+        play.Do("wait 1.5");
+        Assert.Equal(1, Count("AngryTo(Clone)"));
+
+        Assert.Equal(1, Count("MiniToxicCloud(Clone)"));
+        Object.Destroy(GameObject.Find("MiniToxicCloud(Clone)"));
+        play.Do("wait 1.1");
+        Assert.Equal(1, Count("MiniToxicCloud(Clone)"));
+        var toxic = play.Find("Toxic").transform.position;
+        play.Do("call \"Toxic body\" HitColl.TakeDamage 100", "wait 1.1");
+        Near(toxic, GameObject.Find("ToxicCloud(Clone)").transform.position);
+    }
+
+    [Fact]
+    public void J25_a_scream_sends_a_zombie_inside_the_alert_to_the_player()
+    {
+        var play = new Play();
+        var zed = play.Get<AIBase>("Zombie");
+        zed.transform.position = new Vector3(36.5f, 5.5f);
+        play.Find("Player").transform.position = new Vector3(41, 4);
+        play.Do("wait 0.8");
+        Near(new Vector3(41, 4), zed.agent.destination);
+        Assert.True(zed.transform.position.x > 36.6f);
+    }
+
+    [Fact]
+    public void J26_walker_and_crawler_chase_bite_take_damage_die_and_drop()
+    {
+        var play = At(34, -3.5f, "wait 3");
+        var health = play.Get<PlayerHaracteristics>("Player");
+        Assert.True(play.Get<EnemyBase>("Walker").run_to_player);
+        Assert.InRange(health.player_health, 91, 95);
+        play.Do("call \"Walker body\" HitColl.TakeDamage 30", "call \"Walker body\" HitColl.TakeDamage 30", "wait 1.1");
+        Assert.Null(play.Find("Walker").GetComponent<EnemyBase>());
+        Assert.Contains(Object.FindObjectsOfType<ItemObject>(), i => i.transform.position == play.Find("Walker").transform.position);
+
+        var crawler = play.Find("Crawler").transform;
+        play.Find("Player").transform.position = crawler.position + new Vector3(0, crawler.position.y < -3.5f ? 2 : -2);
+        play.Do("wait 3.2");
+        Assert.True((bool)play.Field("Crawler", "EnemyController", "run_to_player"));
+        Assert.InRange(health.player_health, 82, 90);
+        play.Do("call \"Crawler body\" HitColl.TakeDamage 30");
+        Assert.Equal(22, (int)play.Field("Crawler", "EnemyController", "current_health"));
+    }
+
+    [Fact]
+    public void J26_screaming_crawler_wanders_toxic_crawler_leaves_clouds_cars_only_when_enabled()
+    {
+        var play = At(49, -3.5f, "wait 0.1");
+        Assert.Equal("screamed", play.Get<Animator>("Screaming Crawler body").last_trigger);
+        Assert.Equal(1, Count("AngryTo(Clone)"));
+        Assert.False((bool)play.Field("Screaming Crawler", "EnemyController", "run_to_player"));
+
+        play.Find("Player").transform.position = new Vector3(56, -3.5f);
+        play.Do("wait 0.6");
+        Assert.Equal(1, Count("MiniToxicCloud(Clone)", 0));
+        play.Do("call \"Toxic Crawler body\" HitColl.TakeDamage 100", "wait 1.1");
+        Assert.Equal(1, Count("ToxicCloud(Clone)"));
+
+        play.Find("Player").transform.position = new Vector3(45, 0);
+        var walker = play.Get<EnemyBase>("Walker");
+        var car = new GameObject("Test car", typeof(BoxCollider2D)) { tag = "Car", layer = 10 };
+        car.transform.position = walker.transform.position + new Vector3(walker.transform.position.x < 34 ? 1.5f : -1.5f, 0);
+        var controller = car.AddComponent<CarController>();
+        controller.enabled = false;
+        var stats = car.AddComponent<CarHaracteristics>();
+        World.Set(stats, "health_slider", car.AddComponent<Slider>());
+        World.Set(stats, "fuel_slider", car.AddComponent<Slider>());
+        stats.health = 100;
+        stats.armor = 3;
+        play.Do("wait 0.2");
+        Assert.False(walker.run_to_player);
+        controller.enable = true;
+        play.Do("wait 0.2");
+        Assert.True(walker.run_to_player);
+        Assert.InRange(stats.health, 94, 98);
+    }
+
+    [Fact]
+    public void J27_health_falls_by_damage_less_armor_and_the_game_ends_once()
+    {
+        var play = new Play();
+        var health = play.Get<PlayerHaracteristics>("Player");
+        health.player_armor = 4;
+        play.Find("Player").transform.position = new Vector3(34, 3);
+        play.Do("wait 1.5");
+        Assert.InRange(health.player_health, 95, 99);
+        health.player_armor = 20;
+        play.Do("wait 1");
+        Assert.InRange(health.player_health, 95, 99);
+        health.player_armor = 0;
+        health.player_health = 3;
+        play.Do("wait 3");
+        Assert.True(health.player_health < -5);
+        Assert.Single(play.lines, l => l == "GameOVer");
+    }
+}
