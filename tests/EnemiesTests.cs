@@ -14,8 +14,8 @@ public class EnemiesTests
         return play.Do(commands);
     }
 
-    private static int Count(string name, float below = 100) =>
-        Object.FindObjectsOfType<GameObject>().Count(g => g.name == name && g.transform.position.y < below);
+    private static int Count(string name, float below = 100, float above = -100) =>
+        Object.FindObjectsOfType<GameObject>().Count(g => g.name == name && g.transform.position.y < below && g.transform.position.y > above);
 
     private static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector2.Distance(expected, actual) < 0.05f, expected + " != " + actual);
 
@@ -113,17 +113,17 @@ public class EnemiesTests
         var screamer = play.Get<ZedScreamerAi>("Screamer");
         var at = screamer.transform.position;
         Assert.Equal("screamed", play.Get<Animator>("Screamer body").last_trigger);
-        Assert.Equal(1, Count("AngryTo(Clone)"));
+        Assert.Equal(1, Count("AngryTo(Clone)", above: 0));
         play.Do("wait 9");
-        Assert.Equal(0, Count("AngryTo(Clone)"));
+        Assert.Equal(0, Count("AngryTo(Clone)", above: 0));
         Assert.Equal(at, screamer.transform.position);
         play.Do("wait 1.5");
-        Assert.Equal(1, Count("AngryTo(Clone)"));
+        Assert.Equal(1, Count("AngryTo(Clone)", above: 0));
 
-        Assert.Equal(1, Count("MiniToxicCloud(Clone)"));
-        Object.Destroy(GameObject.Find("MiniToxicCloud(Clone)"));
+        Assert.Equal(1, Count("MiniToxicCloud(Clone)", above: 0));
+        Object.Destroy(Object.FindObjectsOfType<GameObject>().First(g => g.name == "MiniToxicCloud(Clone)" && g.transform.position.y > 0));
         play.Do("wait 1.1");
-        Assert.Equal(1, Count("MiniToxicCloud(Clone)"));
+        Assert.Equal(1, Count("MiniToxicCloud(Clone)", above: 0));
         var toxic = play.Find("Toxic").transform.position;
         play.Do("call \"Toxic body\" HitColl.TakeDamage 100", "wait 1.1");
         Near(toxic, GameObject.Find("ToxicCloud(Clone)").transform.position);
