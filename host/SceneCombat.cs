@@ -81,7 +81,9 @@ public partial class World
         ((weaponItem)items["ak74"]).reload_time = 1;
         ((weaponItem)items["pm"]).reload_time = 2;
 
+        // The shot's alert, on Ignore Raycast (2): it hides the player from no enemy's sight ray.
         var angry = Make("AngryTo", prefabs, typeof(CircleCollider2D), typeof(AngryTo));
+        angry.layer = 2;
         angry.GetComponent<CircleCollider2D>().isTrigger = true;
         angry.GetComponent<CircleCollider2D>().radius = 6;
         var aim_marker = Make("AimMarker", player, typeof(SpriteRenderer));
@@ -129,13 +131,13 @@ public partial class World
 
         // ---- J20 melee ----
         var melee = Make("Melee", player, typeof(BoxCollider2D), typeof(MeleeController));
-        // On the Player layer, so a zombie's sight ray that meets this trigger still sees the player.
-        melee.layer = 8;
+        // On Ignore Raycast (2): the reach is no body, enemies' sight rays pass it to the player.
+        melee.layer = 2;
         melee.GetComponent<BoxCollider2D>().isTrigger = true;
         melee.GetComponent<BoxCollider2D>().size = new Vector2(3, 3);
         var melee_script = melee.GetComponent<MeleeController>();
         melee_script.player = player.transform;
-        Set(melee_script, "attack_distance", 1f);
+        Set(melee_script, "attack_distance", 1.5f);
         var attack_button = Ui("AttackButton", canvas, 1700, 300, typeof(Image), typeof(Button));
         attack_button.GetComponent<Button>().onClick.AddListener(melee_script.Attack);
         var switch_enemy_button = Ui("SwitchEnemyButton", canvas, 1800, 300, typeof(Image), typeof(Button));

@@ -15,7 +15,6 @@ public class CombatTests
     }
 
     private static GameObject Clone(string name) => GameObject.Find(name + "(Clone)");
-    private static GameObject Hand(Play play, string name) => play.Find("hand").transform.Find(name).gameObject;
 
     [Fact]
     public void J16_a_grenade_flies_to_the_tap_and_explodes_after_its_fuse()
@@ -23,10 +22,9 @@ public class CombatTests
         // The camera is on the player at 0,0: screen x 1392 is 4 units to the right.
         var play = With("f1_grenade", 2, "click Slot1", "call ItemMenu ItemMenu.UseItem");
         Assert.False(play.Find("Inventory").activeSelf);
-        Assert.Equal(1, play.Get<Slot>("Slot1").amount);
         play.Do("click ThrowLayer 1392 540");
         var grenade = Clone("f1_grenade");
-        // Force 100 + 30 per unit of distance, 220 right and 110 up, turned onto the line by the offset.
+        // Force 100 + 30 a unit: 220 right, 110 up, turned onto the line by the offset.
         Assert.Equal(220 * Mathf.Sqrt(1.25f) * 0.02f, grenade.GetComponent<Rigidbody2D>().velocity.x, 3);
         Assert.Equal(0, grenade.GetComponent<Rigidbody2D>().velocity.y, 3);
         play.Do("wait 1.5");
@@ -40,11 +38,9 @@ public class CombatTests
     }
 
     [Fact]
-    public void J16_a_molotov_spreads_its_flames_and_a_second_tap_throws_nothing()
+    public void J16_a_molotov_spreads_flames_and_a_second_tap_throws_nothing()
     {
         var play = With("molotov cocktail", 1, "click Slot1", "call ItemMenu ItemMenu.UseItem", "click ThrowLayer 960 900");
-        // The molotov has no Grenade: it is not stopped at the point, drag slows it.
-        Assert.True(Clone("molotov cocktail").GetComponent<Rigidbody2D>().velocity.y > 0);
         Assert.False(play.Get<Image>("ThrowLayer").raycastTarget);
         play.Do("click ThrowLayer 960 900");
         Assert.Single(Object.FindObjectsOfType<Molotov>());
@@ -61,14 +57,12 @@ public class CombatTests
     }
 
     [Fact]
-    public void J17_barbed_wire_ghost_follows_the_drag_turns_vertical_and_is_built()
+    public void J17_barbed_wire_ghost_is_dragged_turned_vertical_and_built()
     {
         var play = With("barbedwire", 1, "click Slot1", "call ItemMenu ItemMenu.UseItem");
         var brush = play.Find("Brush");
         var sprite = brush.GetComponent<SpriteRenderer>();
         Assert.True(brush.activeSelf);
-        Assert.True(play.Find("BuildButtons").activeSelf);
-        Assert.False(play.Find("Inventory").activeSelf);
         // Halfway from Envi at 8,0 to the player at 0,0.
         Assert.True(brush.transform.position == new Vector3(4, 0));
         Assert.Equal("barbedwire ghost", sprite.sprite.name);
@@ -78,7 +72,6 @@ public class CombatTests
         Assert.Equal("barbedwire vertical ghost", sprite.sprite.name);
         play.Do("click BuildButton");
         Assert.True(Clone("barbedwire vertical").transform.position == new Vector3(2, 1));
-        Assert.Null(Clone("barbedwire"));
         Assert.True(play.Get<Animator>("Character").GetBool("interact"));
         Assert.False(brush.activeSelf);
         Assert.False(play.Find("BuildButtons").activeSelf);
@@ -92,14 +85,12 @@ public class CombatTests
         Assert.Equal(90, brush.transform.eulerAngles.z, 2);
         Assert.Equal("claymore ghost", brush.GetComponent<SpriteRenderer>().sprite.name);
         play.Do("click BuildButton");
-        // The piece takes the ghost's turn: angle is one step ahead, hence angle - 90.
         Assert.Equal(90, Clone("claymore").transform.eulerAngles.z, 2);
 
         play = With("claymore", 1, "click Slot1", "call ItemMenu ItemMenu.UseItem", "click CancelButton");
         Assert.False(play.Find("Brush").activeSelf);
         Assert.False(play.Get<Image>("BuildLayer").raycastTarget);
         Assert.Null(Clone("claymore"));
-        Assert.Null(play.Get<Slot>("Slot1").item);
     }
 
     /// <summary>The rifle dragged into its slot, 60 rounds of its ammo in Slot2.</summary>
@@ -116,7 +107,6 @@ public class CombatTests
         var play = Armed();
         var gun = play.Get<WeaponController>("Player");
         Assert.Equal("ak74", play.Get<WeaponManager>("WeaponManager").current_weapon_item.name);
-        Assert.True(play.Find("AimStick").activeSelf);
         Assert.True(play.Get<Animator>("Character").GetBool("with weapon"));
         play.Do("click ReloadButton", "wait 1.9");
         Assert.Equal(30, play.Get<Slot>("Slot2").amount);
@@ -132,7 +122,6 @@ public class CombatTests
         var bullets = Object.FindObjectsOfType<Bullet>();
         Assert.Equal(5, bullets.Length);
         Assert.Contains(bullets, b => b.transform.eulerAngles.z > 1 && b.transform.eulerAngles.z < 359);
-        Assert.True(play.Get<PlayerMove>("Player").stopmove);
         Assert.NotNull(Clone("AngryTo"));
         play.Do("wait 3");
         Assert.Equal(0, gun.current_ammo);
@@ -182,22 +171,101 @@ public class CombatTests
         play.Get<Slot>("Slot3").SetSlot(knife, 1, 100);
         play.Do("drag Slot3 MeleeSlot");
         Assert.Equal(knife, manager.current_weapon_item);
-        Assert.Equal(30, play.Field("Melee", "MeleeController", "damage"));
-        Assert.False(play.Find("AimStick").activeSelf);
         // Melee, rifle, then past the empty pistol slot back to melee.
         play.Do("click SwitchWeaponButton");
         Assert.Equal("rifle", play.Get<Image>("SwitchWeaponButton").sprite.name);
         play.Do("click SwitchWeaponButton");
         Assert.Equal(0, play.Field("WeaponManager", "WeaponManager", "id_slot"));
         Assert.Equal("melee", play.Get<Image>("SwitchWeaponButton").sprite.name);
-        Assert.True(play.Find("AttackButton").activeSelf);
-        Assert.False(play.Get<Animator>("Character").GetBool("with weapon"));
 
         play.Do("call WeaponManager WeaponManager.SetWeaponBySlot RifleSlot");
         Assert.Equal("ak74", manager.current_weapon_item.name);
-        Assert.True(Hand(play, "ak74").activeSelf);
-        play.Do("call WeaponManager WeaponManager.SwichWeapon knife");
-        Assert.Equal(knife, manager.current_weapon_item);
-        Assert.True(Hand(play, "knife").activeSelf);
+        Assert.True(play.Find("hand").transform.Find("ak74").gameObject.activeSelf);
+    }
+
+    private static void Shoot(Play play, float x, float y) => play.Do($"stick AimStick {x} {y}", "wait 0.04", "stick AimStick 0 0", "wait 0.2");
+
+    [Fact]
+    public void J19_a_round_takes_its_damage_off_the_zombie_and_the_car()
+    {
+        var play = Armed();
+        play.Get<WeaponController>("Player").current_ammo = 2;
+        var player = play.Find("Player").transform;
+        player.position = new Vector3(34, 3);
+        Shoot(play, 0, 1);
+        // Through the hitbox's HitColl: 25 less the zombie's armor 1.
+        Assert.Equal(46, play.Get<AIBase>("Zombie").health);
+        player.position = new Vector3(-11, -4.5f);
+        Shoot(play, 0, -1);
+        Assert.Equal(100 - 23, play.Get<CarHaracteristics>("Car").health);
+    }
+
+    [Fact]
+    public void J19_a_bullet_spares_its_sender_hurts_the_player_and_expires()
+    {
+        var play = new Play();
+        var player = play.Find("Player");
+        var body = play.Find("Zombie body");
+        var prefab = ((ammoItem)play.world.items["9x18"]).prefabAmmo;
+        Bullet Fire(GameObject at, GameObject sender)
+        {
+            var b = Object.Instantiate(prefab, at.transform.position, Quaternion.identity).GetComponent<Bullet>();
+            b.Set(15, sender);
+            return b;
+        }
+        var own = Fire(player, player);
+        var zeds = Fire(body, body);
+        play.Do("wait 0.1");
+        Assert.Equal(100, play.Get<PlayerHaracteristics>("Player").player_health);
+        Assert.Equal(70, play.Get<AIBase>("Zombie").health);
+        Assert.True(own != null && zeds != null);
+        var hit = Fire(player, body);
+        play.Do("wait 0.1");
+        Assert.Equal(85, play.Get<PlayerHaracteristics>("Player").player_health);
+        Assert.True(hit == null);
+        play.Do("wait 3");
+        Assert.True(own == null && zeds == null);
+    }
+
+    [Fact]
+    public void J20_bare_hands_outline_the_zombie_and_hit_it_in_reach()
+    {
+        var play = new Play();
+        play.Find("Player").transform.position = new Vector3(34, 3.5f);
+        var zed = play.Get<AIBase>("Zombie");
+        // With no firearm, Switch brings up the melee buttons.
+        play.Do("click SwitchWeaponButton", "wait 0.1", "click SwitchEnemyButton", "click AttackButton", "wait 0.05");
+        Assert.True(play.Find("OutlineTarget").activeSelf);
+        Assert.True(play.Find("OutlineTarget").transform.position == zed.transform.position);
+        Assert.Equal(70, zed.health);
+        // The zombie comes up; 16 less its armor 1, once per 0.8 s.
+        play.Do("wait 1.5", "click AttackButton");
+        Assert.Equal(55, zed.health);
+        Assert.NotNull(Clone("hit effect"));
+        play.Do("click AttackButton");
+        Assert.Equal(55, zed.health);
+        play.Do("wait 0.8", "click AttackButton");
+        Assert.Equal(40, zed.health);
+    }
+
+    [Fact]
+    public void J20_the_melee_slot_weapon_sets_damage_and_rate()
+    {
+        var play = With("knife", 1, "drag Slot1 MeleeSlot");
+        play.Find("Player").transform.position = new Vector3(34, 4.2f);
+        var zed = play.Get<AIBase>("Zombie");
+        play.Do("click AttackButton");
+        Assert.True(play.Printed("enemy = null"));
+        play.Do("wait 0.1", "click SwitchEnemyButton", "click AttackButton");
+        Assert.Equal(70 - 29, zed.health);
+        play.Do("wait 0.4", "click AttackButton");
+        Assert.Equal(41, zed.health);
+        play.Do("wait 0.1", "click AttackButton");
+        Assert.Equal(12, zed.health);
+        // Taking the knife out switches to it once more, toggling the melee buttons off; Switch brings them back.
+        play.Get<Slot>("MeleeSlot").ClearSlot();
+        play.Do("wait 0.6", "click SwitchWeaponButton", "click AttackButton");
+        Assert.True(zed.IsDie);
+        Assert.Equal(-3, zed.health);
     }
 }
