@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public partial class World
 {
-    public GameObject player, camera, manager, canvas, inventory, messages, item_menu;
+    public GameObject player, camera, manager, canvas, inventory, messages, item_menu, angry_to;
     public Sprite blank = new Sprite("blank");
 
     partial void BuildWorldObjects();
@@ -32,6 +32,12 @@ public partial class World
         prefabs = Make("prefabs", null);
         prefabs.SetActive(false);
         BuildItems();
+        // The alert that shots, screams and car doors raise: a trigger living 1 s. On Ignore Raycast (2),
+        // so it hides nobody from the zombies' rays.
+        angry_to = Make("AngryTo", prefabs, typeof(BoxCollider2D), typeof(AngryTo));
+        angry_to.layer = 2;
+        angry_to.GetComponent<BoxCollider2D>().isTrigger = true;
+        angry_to.GetComponent<BoxCollider2D>().size = new Vector2(10, 10);
 
         camera = Make("Main Camera", null, typeof(Camera), typeof(CameraController));
         camera.tag = "MainCamera";

@@ -11,11 +11,7 @@ public partial class World
 {
     partial void BuildCars()
     {
-        // Prefabs: the alert the car raises on entering and leaving, and the car's explosion.
-        var angry = Make("AngryTo", prefabs, typeof(AngryTo));
-        var angry_collider = angry.AddComponent<CircleCollider2D>();
-        angry_collider.isTrigger = true;
-        angry_collider.radius = 5;
+        // Prefab: the car's explosion.
         var explosion = Make("CarExplosion", prefabs, typeof(SpriteRenderer));
         explosion.layer = 11;
         var explosion_collider = explosion.AddComponent<CircleCollider2D>();
@@ -45,7 +41,7 @@ public partial class World
         Set(manager_script, "enable_ui", new[] { drive_ui });
         Set(manager_script, "disable_ui", new[] { Find("MoveStick") });
         Set(manager_script, "carSpeedometr", speedometer.GetComponent<CarSpeedometr>());
-        Set(manager_script, "angryTo", angry.GetComponent<AngryTo>());
+        Set(manager_script, "angryTo", angry_to.GetComponent<AngryTo>());
         into_button.GetComponent<Button>().onClick.AddListener(manager_script.IntoTheCar);
 
         // The car: a solid body, a larger trigger the player meets, the heading, seat and exit, and

@@ -81,11 +81,6 @@ public partial class World
         ((weaponItem)items["ak74"]).reload_time = 1;
         ((weaponItem)items["pm"]).reload_time = 2;
 
-        // The shot's alert, on Ignore Raycast (2): it hides the player from no enemy's sight ray.
-        var angry = Make("AngryTo", prefabs, typeof(CircleCollider2D), typeof(AngryTo));
-        angry.layer = 2;
-        angry.GetComponent<CircleCollider2D>().isTrigger = true;
-        angry.GetComponent<CircleCollider2D>().radius = 6;
         var aim_marker = Make("AimMarker", player, typeof(SpriteRenderer));
         aim_marker.SetActive(false);
 
@@ -127,7 +122,7 @@ public partial class World
         weapon_controller.manager = weapons;
         weapon_controller.joystick = aim_stick.GetComponent<Joystick>();
         weapon_controller.scope_direction = aim_marker;
-        Set(weapon_controller, "angry", angry.GetComponent<AngryTo>());
+        Set(weapon_controller, "angry", angry_to.GetComponent<AngryTo>());
 
         // ---- J20 melee ----
         var melee = Make("Melee", player, typeof(BoxCollider2D), typeof(MeleeController));

@@ -44,11 +44,6 @@ public partial class World
 
         var effect = Make("Blood", prefabs, typeof(SpriteRenderer));
         effect.GetComponent<SpriteRenderer>().sprite = new Sprite("blood");
-        // The alert: a trigger living 1 s. On Ignore Raycast (2), so it hides nobody from the zombies' rays.
-        var angry = Make("AngryTo", prefabs, typeof(BoxCollider2D), typeof(AngryTo));
-        angry.layer = 2;
-        angry.GetComponent<BoxCollider2D>().isTrigger = true;
-        angry.GetComponent<BoxCollider2D>().size = new Vector2(10, 10);
         var cloud = Make("ToxicCloud", prefabs, typeof(SpriteRenderer));
         cloud.GetComponent<SpriteRenderer>().sprite = new Sprite("toxic cloud");
         var mini_cloud = Make("MiniToxicCloud", prefabs, typeof(SpriteRenderer));
@@ -66,7 +61,7 @@ public partial class World
 
         Zed<AIBase>("Zombie", 34, 5.5f, Kind("Zombie", 70, 1, 1.4f, 2.8f, 1.5f), effect);
         var screamer = Zed<ZedScreamerAi>("Screamer", 41, 5.5f, Kind("Screamer", 50, 0, 1.2f, 2.4f, 2.5f), effect);
-        screamer._AngryTo = angry;
+        screamer._AngryTo = angry_to;
         var shooter = Zed<ZedShooterAi>("Shooter", 49, 5.5f, Kind("Shooter", 60, 1, 1.2f, 2.4f, 6), effect);
         Set(shooter, "weapon", gun);
         var toxic = Zed<ZedToxicAi>("Toxic", 56, 5.5f, Kind("Toxic", 80, 2, 1, 2, 1.5f), effect);
@@ -76,7 +71,7 @@ public partial class World
         Older<EnemyBase>("Walker", 34, -5.5f, Kind("Walker", 50, 2, 1, 2.5f, 1.2f));
         Older<EnemyController>("Crawler", 41, -5.5f, Kind("Crawler", 50, 2, 1, 2.5f, 1.2f));
         var screaming = Older<EnemyController>("Screaming Crawler", 49, -5.5f, Kind("Screaming Crawler", 40, 1, 1, 2.5f, 1.2f));
-        Set(screaming, "angryTo", angry);
+        Set(screaming, "angryTo", angry_to);
         var toxic_crawler = Older<EnemyController>("Toxic Crawler", 56, -5.5f, Kind("Toxic Crawler", 40, 1, 1, 2.5f, 1.2f));
         Set(toxic_crawler, "toxic_cloud", cloud);
         Set(toxic_crawler, "mini_toxic_cloud", mini_cloud);

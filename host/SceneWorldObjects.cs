@@ -85,10 +85,6 @@ public partial class World
 
     partial void AfterStartWorldObjects()
     {
-        // Taking clothes off resets the melee weapon, so a bare MeleeController, unless the combat
-        // group's scene has its own.
-        if (Object.FindObjectOfType<MeleeController>() == null) Make("Melee", null, typeof(MeleeController));
-
         foreach (var name in new[] { "campfire", "matches", "raw meat" })
             InventoryManager.instSpawnItem(items[name], name == "raw meat" ? 2 : 1, 100, 0, new Vector2(-14, 10));
         InventoryManager.instSpawnItem(items["cap"], 1, 60, 0, new Vector2(-11, 10));
