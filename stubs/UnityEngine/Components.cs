@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
 
         public static Camera main =>
             Engine.FindAll<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Engine.FindAll<Camera>().FirstOrDefault();
@@ -42,7 +41,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material material;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
     }
 
     public class SpriteRenderer : Renderer
@@ -67,11 +65,9 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip c) { }
     }
 
     public class ParticleSystem : Component
@@ -94,14 +90,11 @@ namespace UnityEngine
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0;
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
-        public void SetInteger(string name, int value) => floats[name] = value;
-        public int GetInteger(string name) => (int)GetFloat(name);
         public void SetTrigger(string name)
         {
             last_trigger = name;
             Schedule(name);
         }
-        public void ResetTrigger(string name) { if (last_trigger == name) last_trigger = null; }
 
         internal void Activate() => Schedule(null);
         private void Schedule(string trigger)
@@ -124,8 +117,6 @@ namespace UnityEngine.AI
     {
         public float speed = 3.5f;
         public float stoppingDistance;
-        public float acceleration = 8;
-        public float angularSpeed = 120;
         public bool isStopped;
         public bool updateRotation = true;
         public bool updateUpAxis = true;
@@ -142,7 +133,6 @@ namespace UnityEngine.AI
             return true;
         }
         public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
-        public bool Warp(Vector3 p) { transform.position = p; return true; }
         public float remainingDistance => hasPath ? Vector2.Distance(transform.position, target) : 0;
         public Vector3 pathEndPosition => hasPath ? target : transform.position;
         public Vector3 desiredVelocity => hasPath && remainingDistance > stoppingDistance ? (target - transform.position).normalized * speed : Vector3.zero;

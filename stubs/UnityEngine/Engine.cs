@@ -422,7 +422,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
-        public static float fixedTime => time;
     }
 
     public enum KeyCode
@@ -436,20 +435,18 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         public static Vector3 mousePosition { get; set; }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 
         /// <summary>Set by the host: a key pressed or released before the next frame.</summary>
         public static void SetKey(KeyCode key, bool pressed)
         {
             if (pressed && held.Add(key)) down.Add(key);
-            if (!pressed && held.Remove(key)) up.Add(key);
+            if (!pressed) held.Remove(key);
         }
-        internal static void EndFrame() { down.Clear(); up.Clear(); }
+        internal static void EndFrame() { down.Clear(); }
         internal static void Clear() { held.Clear(); EndFrame(); mousePosition = Vector3.zero; }
     }
 
@@ -472,7 +469,6 @@ namespace UnityEngine
     {
         public static Action<string> output = Console.WriteLine;
         public static void Log(object message) => output(message is null ? "Null" : message.ToString());
-        public static void LogWarning(object message) => Log(message);
         public static void LogError(object message) => Log("Error: " + message);
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }

@@ -124,7 +124,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => !g.IsDead && g.activeInHierarchy && g.name == name);
         public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => !g.IsDead && g.activeInHierarchy && g.tag == tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
     }
 
     public class Component : Object
@@ -174,7 +173,6 @@ namespace UnityEngine
         public void Invoke(string method, float time) => Engine.invokes.Add((this, method, Time.time + time));
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
         public void CancelInvoke(string method) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == method);
-        public bool IsInvoking(string method) => Engine.invokes.Any(i => i.owner == this && i.method == method);
     }
 
     public class ScriptableObject : Object
@@ -205,15 +203,12 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-        public int GetSiblingIndex() => parent_transform == null ? 0 : parent_transform.children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (parent_transform == null) return;
             parent_transform.children.Remove(this);
             parent_transform.children.Insert(Math.Clamp(index, 0, parent_transform.children.Count), this);
         }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool world_position_stays)
@@ -242,7 +237,6 @@ namespace UnityEngine
             set => localRotation = parent_transform == null ? value : Quaternion.Inverse(parent_transform.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 lossyScale
         {
             get
@@ -281,11 +275,7 @@ namespace UnityEngine
         }
     }
 
-    public class RectTransform : Transform
-    {
-        public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = value; }
-    }
+    public class RectTransform : Transform { }
 
     public class SerializeField : Attribute { }
     public class HideInInspector : Attribute { }

@@ -33,7 +33,6 @@ namespace UnityEngine
             if (isKinematic || freezeRotation) return;
             angularVelocity += torque / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1) * Mathf.Rad2Deg;
         }
-        public void MovePosition(Vector2 p) => position = p;
     }
 
     public class Collider2D : Behaviour
@@ -69,11 +68,6 @@ namespace UnityEngine
             }
         }
         internal bool Live => !IsDead && enabled && gameObject.activeInHierarchy;
-        public bool OverlapPoint(Vector2 p)
-        {
-            var d = p - Center;
-            return Mathf.Abs(d.x) <= Half.x && Mathf.Abs(d.y) <= Half.y;
-        }
     }
 
     public class BoxCollider2D : Collider2D

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
         /// <summary>A clone's own event, holding the same listeners, as Instantiate makes it.</summary>
         internal object Copy() { var copy = (UnityEvent)Activator.CreateInstance(GetType()); copy.listeners.AddRange(listeners); return copy; }
@@ -33,7 +32,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
@@ -66,7 +64,6 @@ namespace UnityEngine.EventSystems
         public RaycastResult pointerCurrentRaycast;
         public RaycastResult pointerPressRaycast;
         public GameObject pointerDrag;
-        public GameObject pointerEnter;
     }
 }
 
@@ -84,21 +81,16 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
         public bool native_size;
         public void SetNativeSize() { native_size = true; }
     }
 
-    public class Outline : Behaviour
-    {
-        public Color effectColor = Color.black;
-    }
+    public class Outline : Behaviour { }
 
     public class Selectable : MonoBehaviour
     {
