@@ -11,18 +11,9 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
         /// <summary>A clone's own event, holding the same listeners, as Instantiate makes it.</summary>
         internal object Copy() { var copy = (UnityEvent)Activator.CreateInstance(GetType()); copy.listeners.AddRange(listeners); return copy; }
-    }
-
-    public class UnityEvent<T0>
-    {
-        private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-        public void Invoke(T0 arg) { foreach (var l in listeners.ToArray()) l(arg); }
     }
 }
 
@@ -38,10 +29,7 @@ namespace UnityEngine.EventSystems
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
-    public class EventSystem : MonoBehaviour
-    {
-        public static EventSystem current => FindObjectOfType<EventSystem>();
-    }
+    public class EventSystem : MonoBehaviour { }
 
     public struct RaycastResult
     {
@@ -113,17 +101,10 @@ namespace UnityEngine.UI
         public float maxValue = 1;
         public bool wholeNumbers;
         private float current;
-        public UnityEvent<float> onValueChanged = new UnityEvent<float>();
         public float value
         {
             get => current;
-            set
-            {
-                var v = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue);
-                if (v == current) return;
-                current = v;
-                onValueChanged.Invoke(v);
-            }
+            set => current = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue);
         }
     }
 
