@@ -77,10 +77,8 @@ namespace UnityEngine
             Flush();
         }
 
-        private static IEnumerable<MonoBehaviour> Live() =>
-            objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(m => !m.IsDead && m.awoken).ToList();
-        internal static List<T> FindAll<T>() where T : Behaviour =>
-            objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().Where(c => !c.IsDead && c.enabled).ToList();
+        private static IEnumerable<MonoBehaviour> Live() => Object.FindObjectsOfType<MonoBehaviour>().Where(m => m.awoken);
+        internal static IEnumerable<T> FindAll<T>() where T : Behaviour => Object.FindObjectsOfType<T>().Where(c => c.enabled);
 
         private static void RunStarts()
         {
@@ -118,11 +116,13 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogError(e.InnerException?.GetType().Name + ": " + e.InnerException?.Message + " in " + mb.GetType().Name + "." + name
-                    + "\n" + e.InnerException?.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+                LogException(e.InnerException, mb.GetType().Name + "." + name);
                 return null;
             }
         }
+
+        private static void LogException(Exception e, string where) =>
+            Debug.LogError(e.GetType().Name + ": " + e.Message + " in " + where + "\n" + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
 
         public static void SendMessage(GameObject g, string name, object arg)
         {
@@ -237,26 +237,13 @@ namespace UnityEngine
             {
                 co.resume_frame = frame_count + 1;
                 co.resume_at = 0;
-                co.waiting_for = null;
-                var top = co.stack.Count > 0 ? co.stack.Peek() : co.routine;
-                if (!top.MoveNext())
-                {
-                    if (co.stack.Count > 0) { co.stack.Pop(); Advance(co); return; }
-                    co.done = true; co.stopped = true;
-                    return;
-                }
-                switch (top.Current)
-                {
-                    case WaitForSeconds w: co.resume_at = Time.time + w.seconds; break;
-                    case Coroutine other: co.waiting_for = other; break;
-                    case IEnumerator nested: co.stack.Push(nested); Advance(co); break;
-                }
+                if (!co.routine.MoveNext()) co.stopped = true;
+                else if (co.routine.Current is WaitForSeconds w) co.resume_at = Time.time + w.seconds;
             }
             catch (Exception e)
             {
                 co.stopped = true;
-                Debug.LogError(e.GetType().Name + ": " + e.Message + " in coroutine of " + co.owner.GetType().Name
-                    + "\n" + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+                LogException(e, "coroutine of " + co.owner.GetType().Name);
             }
         }
 
@@ -266,7 +253,6 @@ namespace UnityEngine
             {
                 if (co.stopped || co.owner.IsDead || !co.owner.gameObject.activeInHierarchy) { co.stopped = true; continue; }
                 if (frame_count < co.resume_frame || Time.time < co.resume_at - 1e-5f) continue;
-                if (co.waiting_for != null && !co.waiting_for.stopped) continue;
                 Advance(co);
             }
             coroutines.RemoveAll(c => c.stopped);
@@ -408,11 +394,9 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal int resume_frame;
         internal float resume_at;
-        internal Coroutine waiting_for;
-        internal bool stopped, done;
+        internal bool stopped;
     }
 
     public static class Time

@@ -52,8 +52,8 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             if (typeof(GameObject) == typeof(T))
-                return Engine.objects.Where(g => !g.IsDead && g.activeInHierarchy).Cast<T>().ToArray();
-            return Engine.objects.Where(g => !g.IsDead && g.activeInHierarchy)
+                return Engine.objects.Where(g => g.activeInHierarchy).Cast<T>().ToArray();
+            return Engine.objects.Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components).OfType<T>().Where(c => !c.IsDead).ToArray();
         }
     }
@@ -88,7 +88,6 @@ namespace UnityEngine
             if (active_self == value) return;
             bool was = activeInHierarchy;
             active_self = value;
-            internal_set_active(value);
             if (!was && activeInHierarchy) Engine.Activated(this);
             else if (was && !activeInHierarchy) Engine.Deactivated(this);
         }
@@ -120,10 +119,8 @@ namespace UnityEngine
             return result.ToArray();
         }
         public bool CompareTag(string t) => tag == t;
-        public void SendMessage(string method, object value = null) => Engine.SendMessage(this, method, value);
 
-        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => !g.IsDead && g.activeInHierarchy && g.name == name);
-        public static GameObject FindWithTag(string tag) => Engine.objects.FirstOrDefault(g => !g.IsDead && g.activeInHierarchy && g.tag == tag);
+        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
     }
 
     public class Component : Object
@@ -138,7 +135,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool include_inactive = false) => gameObject.GetComponentInChildren<T>(include_inactive);
         public T[] GetComponentsInChildren<T>(bool include_inactive = false) => gameObject.GetComponentsInChildren<T>(include_inactive);
         public bool CompareTag(string t) => gameObject.tag == t;
-        public void SendMessage(string method, object value = null) => gameObject.SendMessage(method, value);
     }
 
     public class Behaviour : Component
@@ -166,13 +162,9 @@ namespace UnityEngine
 
         public static void print(object message) => Debug.Log(message);
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string method) => StartCoroutine((IEnumerator)Engine.Call(this, method, null));
         public void StopCoroutine(IEnumerator routine) => Engine.coroutines.Where(c => c.owner == this && c.routine == routine).ToList().ForEach(c => c.stopped = true);
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
         public void StopAllCoroutines() => Engine.coroutines.Where(c => c.owner == this).ToList().ForEach(c => c.stopped = true);
         public void Invoke(string method, float time) => Engine.invokes.Add((this, method, Time.time + time));
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string method) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == method);
     }
 
     public class ScriptableObject : Object
@@ -186,8 +178,6 @@ namespace UnityEngine
         }
     }
 
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         public Vector3 localPosition;
@@ -198,7 +188,6 @@ namespace UnityEngine
 
         public Transform parent { get => parent_transform; set => SetParent(value); }
         public bool IsChildOf(Transform p) => this == p || (parent_transform != null && parent_transform.IsChildOf(p));
-        public Transform root => parent_transform == null ? this : parent_transform.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
@@ -245,9 +234,8 @@ namespace UnityEngine
                 return new Vector3(s.x * localScale.x, s.y * localScale.y, s.z * localScale.z);
             }
         }
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.Euler(0, 0, Mathf.Atan2(value.y, value.x) * Mathf.Rad2Deg); }
+        public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -261,18 +249,10 @@ namespace UnityEngine
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
         private static float Div(float a, float b) => b == 0 ? 0 : a / b;
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(Vector3 v) => Translate(v, Space.Self);
-        public void Translate(Vector3 v, Space relative_to) => position += relative_to == Space.Self ? TransformDirection(v) : v;
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
-        public void Rotate(Vector3 euler, Space relative_to)
-        {
-            if (relative_to == Space.Self) localRotation = localRotation * Quaternion.Euler(euler);
-            else rotation = Quaternion.Euler(euler) * rotation;
-        }
+        /// <summary>Moves along the object's own axes, as Unity's Translate does by default.</summary>
+        public void Translate(float x, float y, float z) => position += rotation * new Vector3(x, y, z);
+        public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
     }
 
     public class RectTransform : Transform { }
@@ -281,11 +261,8 @@ namespace UnityEngine
     public class HideInInspector : Attribute { }
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     public class SelectionBaseAttribute : Attribute { }
     public class CreateAssetMenuAttribute : Attribute { public string menuName; public string fileName; public int order; }
-    public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 }
 
 namespace NaughtyAttributes

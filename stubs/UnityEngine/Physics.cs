@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
-
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
@@ -16,22 +14,15 @@ namespace UnityEngine
         public float angularDrag = 0.05f;
         public float gravityScale = 1;
         public bool isKinematic;
-        public bool freezeRotation;
 
-        public Vector2 position { get => transform.position; set => transform.position = value; }
-        public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0, 0, value); }
-
-        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
-        public void AddForce(Vector2 force, ForceMode2D mode)
+        /// <summary>A continuous force: it changes the velocity by force / mass over one physics step.</summary>
+        public void AddForce(Vector2 force)
         {
-            if (isKinematic) return;
-            velocity += force / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1);
+            if (!isKinematic) velocity += force / mass * Time.fixedDeltaTime;
         }
-        public void AddTorque(float torque) => AddTorque(torque, ForceMode2D.Force);
-        public void AddTorque(float torque, ForceMode2D mode)
+        public void AddTorque(float torque)
         {
-            if (isKinematic || freezeRotation) return;
-            angularVelocity += torque / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1) * Mathf.Rad2Deg;
+            if (!isKinematic) angularVelocity += torque / mass * Time.fixedDeltaTime * Mathf.Rad2Deg;
         }
     }
 
@@ -91,21 +82,17 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public Vector2 relativeVelocity { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
         public Vector2 point;
-        public Vector2 normal;
         public float distance;
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
@@ -114,13 +101,11 @@ namespace UnityEngine
         internal static readonly Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
         private const float skin = 0.01f;
 
-        private static List<Collider2D> Colliders() =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider2D>().Where(c => c.Live).ToList();
+        private static IEnumerable<Collider2D> Colliders() => Engine.FindAll<Collider2D>();
 
         internal static void Simulate(float dt)
         {
-            var bodies = Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody2D>().Where(r => !r.IsDead).ToList();
-            foreach (var rb in bodies.Where(r => !r.isKinematic))
+            foreach (var rb in Object.FindObjectsOfType<Rigidbody2D>().Where(r => !r.isKinematic))
             {
                 rb.velocity *= 1 / (1 + rb.drag * dt);
                 rb.angularVelocity *= 1 / (1 + rb.angularDrag * dt);
@@ -153,36 +138,23 @@ namespace UnityEngine
             foreach (var (a, b, trigger, relative) in entered)
             {
                 bool stay = contacts.TryGetValue((a, b), out var was) && was == trigger;
-                if (trigger)
-                {
-                    Send(a, b, stay ? "OnTriggerStay2D" : "OnTriggerEnter2D");
-                }
-                else
-                {
-                    var name = stay ? "OnCollisionStay2D" : "OnCollisionEnter2D";
-                    Engine.SendMessage(a.gameObject, name, new Collision2D { collider = b, otherCollider = a, relativeVelocity = relative });
-                    Engine.SendMessage(b.gameObject, name, new Collision2D { collider = a, otherCollider = b, relativeVelocity = -relative });
-                }
+                Send(a, b, trigger, stay ? "Stay2D" : "Enter2D", relative);
             }
             foreach (var pair in contacts.Where(p => !now.ContainsKey(p.Key)).ToList())
             {
                 var (a, b) = pair.Key;
-                if (!a.Live || !b.Live) continue;
-                if (pair.Value) Send(a, b, "OnTriggerExit2D");
-                else
-                {
-                    Engine.SendMessage(a.gameObject, "OnCollisionExit2D", new Collision2D { collider = b, otherCollider = a });
-                    Engine.SendMessage(b.gameObject, "OnCollisionExit2D", new Collision2D { collider = a, otherCollider = b });
-                }
+                if (a.Live && b.Live) Send(a, b, pair.Value, "Exit2D", Vector2.zero);
             }
             contacts.Clear();
             foreach (var p in now) contacts[p.Key] = p.Value;
         }
 
-        private static void Send(Collider2D a, Collider2D b, string message)
+        /// <summary>Tells the scripts on both objects: a trigger message gets the other collider, a collision one a Collision2D.</summary>
+        private static void Send(Collider2D a, Collider2D b, bool trigger, string phase, Vector2 relative)
         {
-            if (!a.IsDead && !b.IsDead) Engine.SendMessage(a.gameObject, message, b);
-            if (!a.IsDead && !b.IsDead) Engine.SendMessage(b.gameObject, message, a);
+            var message = (trigger ? "OnTrigger" : "OnCollision") + phase;
+            if (!a.IsDead && !b.IsDead) Engine.SendMessage(a.gameObject, message, trigger ? (object)b : new Collision2D { collider = b, relativeVelocity = relative });
+            if (!a.IsDead && !b.IsDead) Engine.SendMessage(b.gameObject, message, trigger ? (object)a : new Collision2D { collider = a, relativeVelocity = -relative });
         }
 
         /// <summary>Pushes a moving body out of a solid collider along the shallower axis.</summary>
@@ -209,17 +181,14 @@ namespace UnityEngine
 
         private static bool InMask(Collider2D c, int mask) => (mask & (1 << c.gameObject.layer)) != 0;
 
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) => OverlapCircleAll(point, radius, ~0);
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layer_mask) =>
-            Colliders().Where(c => InMask(c, layer_mask)).Where(c =>
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) =>
+            Colliders().Where(c =>
             {
                 var d = point - c.Center;
                 var nearest = new Vector2(Mathf.Clamp(d.x, -c.Half.x, c.Half.x), Mathf.Clamp(d.y, -c.Half.y, c.Half.y));
                 return (d - nearest).sqrMagnitude <= radius * radius;
             }).ToArray();
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, Mathf.Infinity, ~0);
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, ~0);
         /// <summary>The nearest collider on the mask's layers along the ray; one holding the origin is hit at distance 0.</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layer_mask)
         {
@@ -242,7 +211,7 @@ namespace UnityEngine
                     if (enter > exit) miss = true;
                 }
                 if (miss || enter >= hit.distance) continue;
-                hit = new RaycastHit2D { collider = c, distance = enter, point = origin + dir * enter, normal = -dir };
+                hit = new RaycastHit2D { collider = c, distance = enter, point = origin + dir * enter };
             }
             if (hit.collider == null) hit.distance = 0;
             return hit;

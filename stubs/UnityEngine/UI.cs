@@ -27,7 +27,6 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
     public class EventSystem : MonoBehaviour { }
 
@@ -35,7 +34,6 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject;
         public Vector2 screenPosition;
-        public Vector3 worldPosition;
     }
 
     public class BaseEventData
@@ -47,11 +45,7 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem event_system) : base(event_system) { }
         public Vector2 position;
-        public Vector2 delta;
-        public Vector2 pressPosition;
         public RaycastResult pointerCurrentRaycast;
-        public RaycastResult pointerPressRaycast;
-        public GameObject pointerDrag;
     }
 }
 
@@ -80,22 +74,17 @@ namespace UnityEngine.UI
 
     public class Outline : Behaviour { }
 
-    public class Selectable : MonoBehaviour
-    {
-        public bool interactable = true;
-    }
-
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : MonoBehaviour, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (interactable && isActiveAndEnabled) onClick.Invoke();
+            if (isActiveAndEnabled) onClick.Invoke();
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : MonoBehaviour
     {
         public float minValue;
         public float maxValue = 1;
@@ -108,9 +97,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
+    public class InputField : MonoBehaviour
     {
         public string text = "";
-        public Graphic placeholder;
     }
 }
