@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public partial class World
 {
-    public GameObject player, camera, manager, canvas, inventory, messages, item_menu, angry_to;
+    public GameObject player, camera, manager, canvas, inventory, messages, item_menu, angry_to, bullet;
     public Sprite blank = new Sprite("blank");
 
     partial void BuildWorldObjects();
@@ -34,19 +34,20 @@ public partial class World
         BuildItems();
         // The alert that shots, screams and car doors raise: a trigger living 1 s. On Ignore Raycast (2),
         // so it hides nobody from the zombies' rays.
-        angry_to = Make("AngryTo", prefabs, typeof(BoxCollider2D), typeof(AngryTo));
+        angry_to = Make("AngryTo", prefabs, typeof(AngryTo));
         angry_to.layer = 2;
-        angry_to.GetComponent<BoxCollider2D>().isTrigger = true;
-        angry_to.GetComponent<BoxCollider2D>().size = new Vector2(10, 10);
+        Box(angry_to, 10, 10);
+        // The round that the player's guns and the shooter zombie's gun fire.
+        bullet = Make("bullet", prefabs, typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(Bullet));
+        bullet.GetComponent<Rigidbody2D>().gravityScale = 0;
+        Box(bullet, 0.1f, 0.1f);
 
         camera = Make("Main Camera", null, typeof(Camera), typeof(CameraController));
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0, 0, -10);
         var view = Make("view", camera, typeof(FieldOfView));
         view.layer = 2; // Ignore Raycast: the view trigger must not block the zombies' sight rays
-        var view_collider = view.AddComponent<BoxCollider2D>();
-        view_collider.isTrigger = true;
-        view_collider.size = new Vector2(17.8f, 1);
+        var view_collider = Box(view, 17.8f, 1);
 
         player = Make("Player", null, typeof(Rigidbody2D), typeof(CapsuleCollider2D), typeof(PlayerMove), typeof(PlayerHaracteristics),
             typeof(WeaponController));
@@ -126,9 +127,7 @@ public partial class World
             inventory_manager.slots.Add(MakeSlot("Slot" + (i + 1), inventory, 600 + i * 100, 540, ItemType.none));
 
         var item_prefab = Make("ItemPrefab", prefabs, typeof(ItemObject), typeof(SpriteRenderer));
-        var item_collider = item_prefab.AddComponent<BoxCollider2D>();
-        item_collider.isTrigger = true;
-        item_collider.size = new Vector2(0.3f, 0.3f);
+        Box(item_prefab, 0.3f, 0.3f);
         var drop_slot = MakeSlot("DropSlot", prefabs, 0, 0, ItemType.none);
         drop_slot.gameObject.SetActive(false);
 

@@ -54,10 +54,8 @@ public partial class World
         body.gravityScale = 0;
         body.mass = 10;
         body.drag = 1;
-        car.AddComponent<BoxCollider2D>().size = new Vector2(1.6f, 1.2f);
-        var car_trigger = car.AddComponent<BoxCollider2D>();
-        car_trigger.isTrigger = true;
-        car_trigger.size = new Vector2(3.2f, 2.8f);
+        Box(car, 1.6f, 1.2f, false);
+        Box(car, 3.2f, 2.8f);
         var direction = Make("Direction", car);
         var seat = Make("CarSeat", car);
         var door = Make("CarDoor", car);
@@ -92,7 +90,7 @@ public partial class World
 
         var wall = Make("CarWall", null);
         wall.transform.position = new Vector3(-7, -8);
-        wall.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 4);
+        Box(wall, 0.5f, 4, false);
     }
 
     /// <summary>Gasoline and a toolbox lying by the car's left side, where the car's trigger reaches.</summary>

@@ -72,10 +72,6 @@ public partial class World
         }
 
         // ---- J18 firearms, J19 bullets ----
-        var bullet = Make("bullet", prefabs, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(Bullet));
-        bullet.GetComponent<Rigidbody2D>().gravityScale = 0;
-        bullet.GetComponent<BoxCollider2D>().isTrigger = true;
-        bullet.GetComponent<BoxCollider2D>().size = new Vector2(0.1f, 0.1f);
         ((ammoItem)items["5.45x39"]).prefabAmmo = bullet;
         ((ammoItem)items["9x18"]).prefabAmmo = bullet;
         ((weaponItem)items["ak74"]).reload_time = 1;
@@ -125,11 +121,10 @@ public partial class World
         Set(weapon_controller, "angry", angry_to.GetComponent<AngryTo>());
 
         // ---- J20 melee ----
-        var melee = Make("Melee", player, typeof(BoxCollider2D), typeof(MeleeController));
+        var melee = Make("Melee", player, typeof(MeleeController));
         // On Ignore Raycast (2): the reach is no body, enemies' sight rays pass it to the player.
         melee.layer = 2;
-        melee.GetComponent<BoxCollider2D>().isTrigger = true;
-        melee.GetComponent<BoxCollider2D>().size = new Vector2(3, 3);
+        Box(melee, 3, 3);
         var melee_script = melee.GetComponent<MeleeController>();
         melee_script.player = player.transform;
         Set(melee_script, "attack_distance", 1.5f);

@@ -50,10 +50,6 @@ public partial class World
         mini_cloud.GetComponent<SpriteRenderer>().sprite = new Sprite("mini toxic cloud");
 
         // The shooter's gun and its round, whose prefab is the bullet.
-        var bullet = Make("ZedBullet", prefabs, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Bullet));
-        bullet.GetComponent<Rigidbody2D>().gravityScale = 0;
-        bullet.GetComponent<BoxCollider2D>().isTrigger = true;
-        bullet.GetComponent<BoxCollider2D>().size = new Vector2(0.2f, 0.2f);
         var round = MakeItem<ammoItem>("zed round", ItemType.none, 30);
         round.prefabAmmo = bullet;
         var gun = MakeItem<weaponItem>("zed gun", ItemType.pistol, 1, false, true);
@@ -80,11 +76,9 @@ public partial class World
     /// <summary>A box from x0,y0 to x1,y1 on Default: solid, or a trigger for the gate and doorways.</summary>
     private void Wall(string name, float x0, float y0, float x1, float y1, bool trigger = false)
     {
-        var wall = Make(name, pen, typeof(BoxCollider2D));
+        var wall = Make(name, pen);
         wall.transform.position = new Vector3((x0 + x1) / 2, (y0 + y1) / 2);
-        var box = wall.GetComponent<BoxCollider2D>();
-        box.size = new Vector2(x1 - x0, y1 - y0);
-        box.isTrigger = trigger;
+        Box(wall, x1 - x0, y1 - y0, trigger);
     }
 
     /// <summary>Stats of one kind; its drop is 1-2 apples.</summary>
@@ -113,10 +107,9 @@ public partial class World
         var sense = enemy.AddComponent<CircleCollider2D>();
         sense.isTrigger = true;
         sense.radius = 3;
-        var body = Make(name + " body", enemy, typeof(Animator), typeof(AnimationController), typeof(HitColl), typeof(SpriteRenderer), typeof(BoxCollider2D));
+        var body = Make(name + " body", enemy, typeof(Animator), typeof(AnimationController), typeof(HitColl), typeof(SpriteRenderer));
         body.layer = 9;
-        body.GetComponent<BoxCollider2D>().isTrigger = true;
-        body.GetComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.9f);
+        Box(body, 0.6f, 0.9f);
         body.GetComponent<SpriteRenderer>().sprite = new Sprite(name);
         var anim = body.GetComponent<Animator>();
         body.GetComponent<AnimationController>().anim = anim;

@@ -52,9 +52,7 @@ public partial class World
 
         var house = Make("House", buildings, typeof(StructFloor));
         house.transform.position = new Vector3(14, 14);
-        var floor = house.AddComponent<BoxCollider2D>();
-        floor.isTrigger = true;
-        floor.size = new Vector2(4, 4);
+        Box(house, 4, 4);
         var roofs = new List<SpriteRenderer>();
         foreach (var (name, y) in new[] { ("Roof", 14f), ("Roof2", 15f) })
         {
@@ -65,9 +63,7 @@ public partial class World
         Set(house.GetComponent<StructFloor>(), "roof", roofs.ToArray());
 
         var door = EnvSolid("HouseDoor", buildings, 19, 14, typeof(SpriteRenderer), typeof(NavMeshObstacle), typeof(Door));
-        var door_area = door.AddComponent<BoxCollider2D>();
-        door_area.isTrigger = true;
-        door_area.size = new Vector2(3, 3);
+        Box(door, 3, 3);
         var door_sprites = new[] { new Sprite("door open"), new Sprite("door closed") };
         door.GetComponent<SpriteRenderer>().sprite = door_sprites[1];
         door.GetComponent<SpriteRenderer>().sortingOrder = 2;
@@ -114,7 +110,7 @@ public partial class World
     {
         var g = Make(name, parent, types);
         g.transform.position = new Vector3(x, y);
-        g.AddComponent<BoxCollider2D>();
+        Box(g, 1, 1, false);
         return g;
     }
 

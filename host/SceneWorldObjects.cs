@@ -97,9 +97,7 @@ public partial class World
     private static GameObject Trigger(GameObject g, float x, float y, float width, float height)
     {
         g.transform.position = new Vector3(x, y);
-        var collider = g.AddComponent<BoxCollider2D>();
-        collider.isTrigger = true;
-        collider.size = new Vector2(width, height);
+        Box(g, width, height);
         return g;
     }
 }
