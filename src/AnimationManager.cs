@@ -37,21 +37,14 @@ public class AnimationManager : MonoBehaviour
     public void ClearClothByType(ItemType type)
     {
         string group_name = GetGroupName(type);
-        if (group_name == null)
+        Transform group = group_name == null ? null : transform.Find(group_name);
+        if (group == null)
         {
             return;
         }
-        for (int i = 0; i < transform.childCount; i++)
+        for (int j = 0; j < group.childCount; j++)
         {
-            Transform group = transform.GetChild(i);
-            if (group.name != group_name)
-            {
-                continue;
-            }
-            for (int j = 0; j < group.childCount; j++)
-            {
-                group.GetChild(j).gameObject.SetActive(false);
-            }
+            group.GetChild(j).gameObject.SetActive(false);
         }
     }
 

@@ -34,11 +34,7 @@ public class Grenade : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (rb == null)
-        {
-            rb = GetComponent<Rigidbody2D>();
-        }
-        if (!has_target || rb == null)
+        if (!has_target)
         {
             return;
         }

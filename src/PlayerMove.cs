@@ -16,7 +16,7 @@ public class PlayerMove : MonoBehaviour
 
     private IInteract interact_object;
 
-    void FixedUpdate()
+    void Awake()
     {
         if (rb == null)
         {
@@ -26,7 +26,10 @@ public class PlayerMove : MonoBehaviour
         {
             animation_controller = transform.GetChild(0).GetComponent<AnimationController>();
         }
+    }
 
+    void FixedUpdate()
+    {
         direction = Vector2.zero;
         if (joystick != null)
         {
@@ -57,10 +60,6 @@ public class PlayerMove : MonoBehaviour
     private void OnDisable()
     {
         // Disabled for a car ride or an interaction, the player must not keep sliding.
-        if (rb == null)
-        {
-            rb = GetComponent<Rigidbody2D>();
-        }
         if (rb != null)
         {
             rb.velocity = Vector2.zero;
