@@ -263,10 +263,11 @@ public class EnvironmentTests
     public void J31_console_placeholder_and_output()
     {
         // Without a field there is nothing to read.
-        var play = new Play("call Console developCMD.get_cmd_outputField", "call Console developCMD.set_cmd_inputField CmdInput");
-        Assert.True(play.Printed("Error: NullReferenceException"));
+        var play = new Play("show Console", "call Console developCMD.get_cmd_outputField", "call Console developCMD.set_cmd_inputField CmdInput");
+        Assert.True(play.Printed("cmd_outputField = Error: NullReferenceException"));
+        Assert.True(play.Printed("in developCMD.get_cmd_outputField"));
         Assert.Equal("spawn apple", play.Get<Text>("Placeholder").text);
-        play.Get<InputField>("CmdInput").text = "time 8";
+        play.Do("call CmdInput InputField.set_text \"time 8\"");
         play.Do("call Console developCMD.get_cmd_outputField");
         Assert.True(play.Printed("get_cmd_outputField = \"time 8\""));
     }

@@ -99,6 +99,6 @@ namespace UnityEngine.UI
 
     public class InputField : MonoBehaviour
     {
-        public string text = "";
+        public string text { get; set; } = "";
     }
 }
