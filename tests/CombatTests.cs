@@ -189,12 +189,16 @@ public class CombatTests
     public void J19_a_round_takes_its_damage_off_the_zombie_and_the_car()
     {
         var play = Armed();
-        play.Get<WeaponController>("Player").current_ammo = 2;
+        play.Get<WeaponController>("Player").current_ammo = 3;
         var player = play.Find("Player").transform;
         player.position = new Vector3(34, 3);
         Shoot(play, 0, 1);
         // Through the hitbox's HitColl: 25 less the zombie's armor 1.
         Assert.Equal(46, play.Get<AIBase>("Zombie").health);
+        // Point-blank: the round is made inside the hitbox and hits before it moves.
+        player.position = play.Find("Zombie").transform.position + Vector3.right;
+        Shoot(play, -1, 0);
+        Assert.Equal(22, play.Get<AIBase>("Zombie").health);
         player.position = new Vector3(-11, -4.5f);
         Shoot(play, 0, -1);
         Assert.Equal(100 - 23, play.Get<CarHaracteristics>("Car").health);

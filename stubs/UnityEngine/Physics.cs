@@ -105,14 +105,7 @@ namespace UnityEngine
 
         internal static void Simulate(float dt)
         {
-            foreach (var rb in Object.FindObjectsOfType<Rigidbody2D>().Where(r => !r.isKinematic))
-            {
-                rb.velocity *= 1 / (1 + rb.drag * dt);
-                rb.angularVelocity *= 1 / (1 + rb.angularDrag * dt);
-                if (rb.velocity.sqrMagnitude > 0) rb.transform.position += (Vector3)(rb.velocity * dt);
-                if (rb.angularVelocity != 0) rb.transform.Rotate(0, 0, rb.angularVelocity * dt);
-            }
-
+            // As Unity does, the contacts of a step are found where the bodies stand before it moves them.
             // Each collider's box and body once a step; pairs are swept along x.
             var boxes = Colliders().Select(c => (c, center: c.Center, half: c.Half, body: c.attachedRigidbody))
                 .OrderBy(b => b.center.x - b.half.x).ToList();
@@ -147,6 +140,14 @@ namespace UnityEngine
             }
             contacts.Clear();
             foreach (var p in now) contacts[p.Key] = p.Value;
+
+            foreach (var rb in Object.FindObjectsOfType<Rigidbody2D>().Where(r => !r.isKinematic))
+            {
+                rb.velocity *= 1 / (1 + rb.drag * dt);
+                rb.angularVelocity *= 1 / (1 + rb.angularDrag * dt);
+                if (rb.velocity.sqrMagnitude > 0) rb.transform.position += (Vector3)(rb.velocity * dt);
+                if (rb.angularVelocity != 0) rb.transform.Rotate(0, 0, rb.angularVelocity * dt);
+            }
         }
 
         /// <summary>Tells the scripts on both objects: a trigger message gets the other collider, a collision one a Collision2D.</summary>
@@ -166,17 +167,18 @@ namespace UnityEngine
             var d = a.Center - b.Center;
             float px = a.Half.x + b.Half.x - Mathf.Abs(d.x);
             float py = a.Half.y + b.Half.y - Mathf.Abs(d.y);
-            if (px <= 0 || py <= 0) return;
-            Vector2 push = px < py ? new Vector2(Mathf.Sign(d.x) * px, 0) : new Vector2(0, Mathf.Sign(d.y) * py);
+            // Boxes that only touch are pushed by nothing but still stop a body moving into the other.
+            Vector2 normal = px < py ? new Vector2(Mathf.Sign(d.x), 0) : new Vector2(0, Mathf.Sign(d.y));
+            Vector2 push = normal * Mathf.Max(Mathf.Min(px, py), 0);
             float share = move_a && move_b ? 0.5f : 1;
-            if (move_a) { ra.transform.position += (Vector3)(push * share); Stop(ra, push); }
-            if (move_b) { rb.transform.position -= (Vector3)(push * share); Stop(rb, -push); }
+            if (move_a) { ra.transform.position += (Vector3)(push * share); Stop(ra, normal); }
+            if (move_b) { rb.transform.position -= (Vector3)(push * share); Stop(rb, -normal); }
         }
 
-        private static void Stop(Rigidbody2D body, Vector2 push)
+        private static void Stop(Rigidbody2D body, Vector2 normal)
         {
-            if (push.x != 0 && Mathf.Sign(body.velocity.x) != Mathf.Sign(push.x)) body.velocity = new Vector2(0, body.velocity.y);
-            if (push.y != 0 && Mathf.Sign(body.velocity.y) != Mathf.Sign(push.y)) body.velocity = new Vector2(body.velocity.x, 0);
+            if (normal.x != 0 && Mathf.Sign(body.velocity.x) != Mathf.Sign(normal.x)) body.velocity = new Vector2(0, body.velocity.y);
+            if (normal.y != 0 && Mathf.Sign(body.velocity.y) != Mathf.Sign(normal.y)) body.velocity = new Vector2(body.velocity.x, 0);
         }
 
         private static bool InMask(Collider2D c, int mask) => (mask & (1 << c.gameObject.layer)) != 0;
