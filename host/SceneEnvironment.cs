@@ -61,6 +61,7 @@ public partial class World
             roofs.Add(roof.GetComponent<SpriteRenderer>());
         }
         Set(house.GetComponent<StructFloor>(), "roof", roofs.ToArray());
+        Set(house.GetComponent<StructFloor>(), "darck_fog", Make("Fog", house, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
 
         var door = EnvSolid("HouseDoor", buildings, 19, 14, typeof(SpriteRenderer), typeof(NavMeshObstacle), typeof(Door));
         Box(door, 3, 3);

@@ -72,7 +72,7 @@ namespace UnityEngine.UI
         public void SetNativeSize() { native_size = true; }
     }
 
-    public class Outline : Behaviour { }
+    public class Outline : Behaviour { public Color effectColor = new Color(0f, 0f, 0f, 0.5f); }
 
     public class Button : MonoBehaviour, IPointerClickHandler
     {
