@@ -20,6 +20,10 @@ public class ActionLog : MonoBehaviour
         // Static calls use the instance whose Awake ran last.
         Instance = this;
     }
+    private void OnDestroy()
+    {
+        ALog -= SetLog;
+    }
 
     public static void Action(string message, dynamic _object)
     {

@@ -16,6 +16,10 @@ public class AudioManager : MonoBehaviour
     {
         GameTime.tick += Tick;
     }
+    private void OnDestroy()
+    {
+        GameTime.tick -= Tick;
+    }
     private void Tick()
     {
         // daycircle at or above 0.85, or at or below 0.16, counts as night. Comparing the clip

@@ -10,6 +10,10 @@ public class CMTimeScaler : MonoBehaviour
     {
         GameTime.tick += UpdateText;
     }
+    private void OnDestroy()
+    {
+        GameTime.tick -= UpdateText;
+    }
 
     public void UpdateText()
     {
@@ -23,7 +27,7 @@ public class CMTimeScaler : MonoBehaviour
         }
         if (scale < 0)
         {
-            m_Text.text = GameTime.StringTime() + " " + GameTime.StringDate() + "\n" + "Замедленно в " + (scale * -1).ToString() + " раз" + GetEndLess((int)scale);
+            m_Text.text = GameTime.StringTime() + " " + GameTime.StringDate() + "\n" + "Замедленно в " + (scale * -1).ToString() + " раз" + GetEndLess((int)scale * -1);
             scale = (1 / scale) * -1;
             return;
         }

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Moves the player in and out of the car they stand next to. Each physics step it turns held keys
-/// or on-screen buttons into changes of that car's force and heading.
+/// Moves the player in and out of the car they stand next to. Each physics step while they drive it,
+/// it turns held keys or on-screen buttons into changes of that car's force and heading.
 /// </summary>
 public class CarManager : MonoBehaviour
 {
@@ -128,7 +128,7 @@ public class CarManager : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (current_car_controller == null) return;
+        if (current_car_controller == null || !isDriver) return;
 
         // A 0 to 2 multiplier for turning. A standing car does not turn; at speed 0.5 it turns at
         // half turn_speed.

@@ -86,13 +86,13 @@ public class DebugMess : MonoBehaviour
         // A tilt of up to ±20° applies only when around_dir is set. The ±50 scatter applies either
         // way but is overwritten when a sender is given.
         var rotation_z = around_dir == false ? 0f : Random.Range(-20f, 20f);
-        rotation_z += debugText.transform.rotation.z;
+        rotation_z += debugText.transform.eulerAngles.z;
         var around_amount = 50f;
         Vector2 around_coord = new Vector2(Random.Range(-around_amount, around_amount), Random.Range(-around_amount, around_amount));
 
         debugText.text = message;
         debugText.color = color;
-        var rotation = Quaternion.Euler(debugText.transform.rotation.x, debugText.transform.rotation.x, rotation_z);
+        var rotation = Quaternion.Euler(debugText.transform.eulerAngles.x, debugText.transform.eulerAngles.y, rotation_z);
         var text = Instantiate(debugText.gameObject, (Vector2)transform.position + offset + around_coord, rotation);
         if (sender != null)
         {
@@ -112,7 +112,8 @@ public class DebugMess : MonoBehaviour
             text.transform.position = me_camera.WorldToScreenPoint(sender.transform.position) + (Vector3)offset;
         }
         text.transform.SetParent(transform);
-        // The template needs an Outline component; only its enabled flag is set.
+        // The template needs an Outline component; its colour and enabled flag are set.
+        text.GetComponent<Outline>().effectColor = outline;
         text.GetComponent<Outline>().enabled = true;
         text.SetActive(true);
     }
@@ -120,13 +121,13 @@ public class DebugMess : MonoBehaviour
     public void _Mess(string message, Color color, Color outline, bool around_dir, GameObject sender)
     {
         var rotation_z = around_dir == false ? 0f : Random.Range(-20f, 20f);
-        rotation_z += debugText.transform.rotation.z;
+        rotation_z += debugText.transform.eulerAngles.z;
         var around_amount = 50f;
         Vector2 around_coord = new Vector2(Random.Range(-around_amount, around_amount), Random.Range(-around_amount, around_amount));
 
         debugText.text = message;
         debugText.color = color;
-        var rotation = Quaternion.Euler(debugText.transform.rotation.x, debugText.transform.rotation.x, rotation_z);
+        var rotation = Quaternion.Euler(debugText.transform.eulerAngles.x, debugText.transform.eulerAngles.y, rotation_z);
         var text = Instantiate(debugText.gameObject, (Vector2)transform.position + offset + around_coord, rotation);
         if (sender != null)
         {
@@ -134,6 +135,7 @@ public class DebugMess : MonoBehaviour
         }
         text.transform.SetParent(transform);
         text.SetActive(true);
+        text.GetComponent<Outline>().effectColor = outline;
         text.GetComponent<Outline>().enabled = true;
     }
 }

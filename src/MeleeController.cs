@@ -126,7 +126,7 @@ public class MeleeController : MonoBehaviour
         var distance = Mathf.Infinity;
         foreach (Transform i in around_enemy)
         {
-            var MinDist = i.transform.position;
+            var MinDist = i.transform.position - transform.position;
             var curDist = MinDist.sqrMagnitude;
             if (curDist < distance)// ищем показатели, которые меньше первого показателя – текущей дистанции.
             {

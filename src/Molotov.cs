@@ -32,7 +32,7 @@ public class Molotov : MonoBehaviour
         for (int i = 0; i < count; i++)
         {
             Vector2 center = (Vector2)transform.position + AngleToVector((i * ang) + UnityEngine.Random.Range(-10, 10));
-            Transform tr = Instantiate(flame, center, Quaternion.identity).GetComponent<Transform>();
+            Transform tr = Instantiate(flame, center, Quaternion.Euler(0, 0, VectorToAngle(center))).GetComponent<Transform>();
             // Each flame starts one unit out, then moves along its own right by 10% to 100% of
             // radius.
             tr.position += tr.right * radius * Random.Range(.1f, 1);

@@ -69,7 +69,7 @@ public class StructFloor : MonoBehaviour
             {
                 for (int i = 0; i < roof.Length; i++)
                 {
-                    roof[i].color = new Color(1, 1, 1, alpha -= Time.deltaTime  * 2);
+                    roof[i].color = new Color(1, 1, 1, alpha - Time.deltaTime  * 2);
                 }
             }
 
@@ -86,8 +86,8 @@ public class StructFloor : MonoBehaviour
 
     IEnumerator ShowFloor()
     {
-        if (darck_fog != null) { darck_fog.gameObject.SetActive(false); }
-        while (mecamera.orthographicSize < normal_size && roof[0].color.a != 1)
+        if (darck_fog != null) { darck_fog.gameObject.SetActive(true); }
+        while (mecamera.orthographicSize < normal_size || roof[0].color.a < 1)
         {
             if (mecamera.orthographicSize < normal_size)
             {
@@ -96,7 +96,7 @@ public class StructFloor : MonoBehaviour
             float alpha = roof[0].color.a;
             for (int i = 0; i < roof.Length; i++)
             {
-                roof[i].color = new Color(1, 1, 1, alpha += Time.deltaTime * 2);
+                roof[i].color = new Color(1, 1, 1, alpha + Time.deltaTime * 2);
             }
 
             yield return null;

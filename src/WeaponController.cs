@@ -57,7 +57,7 @@ public class WeaponController : MonoBehaviour
 
         shootDirection = new Vector2(joystick.Horizontal, joystick.Vertical);
         shoot_magnitude = Mathf.Clamp(shootDirection.magnitude, 0, 1);
-        float rotation = Mathf.Atan2(shootDirection.y + transform.position.y - transform.position.y, shootDirection.x + transform.position.x - transform.localPosition.x) * Mathf.Rad2Deg;
+        float rotation = Mathf.Atan2(shootDirection.y + transform.position.y - transform.position.y, shootDirection.x + transform.position.x - transform.position.x) * Mathf.Rad2Deg;
         // A scope divides both the random angle and its cap by scope_baff, so a value of 2 halves
         // the spread.
         float spray_coef = inScope ? this.weaponItem.scope_baff : 1;
@@ -88,7 +88,7 @@ public class WeaponController : MonoBehaviour
             scope_direction.transform.rotation = Quaternion.Euler(0, 0, rotation);
         }
 
-        if (shoot_magnitude > 0f)
+        if (shoot_magnitude > 0f && (current_ammo > 0 || shoot_magnitude <= .4f))
         {
             animation_controller.Shoot(true);
             animation_controller.SetAnimMove(shootDirection);

@@ -158,6 +158,7 @@ public class WeaponManager : MonoBehaviour
         current_weaponSlot = weaponSlots[id_slot];
         current_weapon_item = current_weaponSlot.item as weaponItem;
         swichImage.sprite = swichSprites[id_slot];
+        weapon_controller.current_ammo = current_weaponSlot.ammo;
         if (current_weapon_item != null)
         {
             animation_manager.SetClothByName(current_weapon_item.name);
@@ -166,6 +167,10 @@ public class WeaponManager : MonoBehaviour
         if (id_slot == 0 && current_weapon_item == null && current_weaponSlot != null)
         {
             animation_manager.ClearClothByType(current_weaponSlot.slotType);
+        }
+        else if (id_slot != 0 && current_weapon_item != null)
+        {
+            weapon_controller.Set(current_weapon_item);
         }
     }
 

@@ -16,7 +16,9 @@ public class CarsTests
     [Fact]
     public void J21_enter_drive_turn_and_leave_the_car()
     {
-        var play = AtCar();
+        var play = AtCar("key W down", "wait 0.1", "key W up");
+        // Walking by the car leaves its throttle alone.
+        Assert.Equal(0f, play.Get<CarController>("Car").force);
         Assert.True(play.Find("IntoCarButton").activeSelf);
         play.Do("click IntoCarButton", "wait 0.1");
         var player = play.Find("Player");

@@ -50,7 +50,8 @@ public class CombatTests
         var molotov = Clone("molotov cocktail").transform.position;
         var flames = Object.FindObjectsOfType<Transform>().Where(t => t.name == "flame(Clone)").ToList();
         Assert.Equal(5, flames.Count);
-        Assert.All(flames, f => Assert.InRange(Vector2.Distance(f.position, molotov), 0.5f, 2.6f));
+        // One unit out, then 10% to 100% of radius 1.5 further out along the same line.
+        Assert.All(flames, f => Assert.InRange(Vector2.Distance(f.position, molotov), 1.1f, 2.6f));
         Assert.True(Clone("molotov cocktail").GetComponent<ParticleSystem>().isPlaying);
         play.Do("wait 0.6");
         Assert.Null(Clone("molotov cocktail"));
@@ -131,6 +132,13 @@ public class CombatTests
         Assert.True(play.Find("AimMarker").activeSelf);
         play.Do("click ScopeButton");
         Assert.Equal(5, Camera.main.orthographicSize);
+
+        // Under a parent off the origin the marker still points where the stick does.
+        var holder = new GameObject("Holder");
+        holder.transform.position = new Vector3(3, 0);
+        play.Find("Player").transform.SetParent(holder.transform);
+        play.Do("stick AimStick 0 0.3", "wait 0.1");
+        Assert.Equal(90, play.Find("AimMarker").transform.eulerAngles.z, 1);
     }
 
     [Fact]
@@ -178,9 +186,14 @@ public class CombatTests
         Assert.Equal(0, play.Field("WeaponManager", "WeaponManager", "id_slot"));
         Assert.Equal("melee", play.Get<Image>("SwitchWeaponButton").sprite.name);
 
-        play.Do("call WeaponManager WeaponManager.SetWeaponBySlot RifleSlot");
+        // From the pistol, the rifle slot hands its own gun and rounds to the controller.
+        play.Get<Slot>("RifleSlot").ammo = 12;
+        play.Get<Slot>("Slot3").SetSlot(play.world.items["pm"], 1, 100);
+        play.Do("drag Slot3 PistolSlot", "call WeaponManager WeaponManager.SetWeaponBySlot RifleSlot");
         Assert.Equal("ak74", manager.current_weapon_item.name);
         Assert.True(play.Find("hand").transform.Find("ak74").gameObject.activeSelf);
+        Assert.Equal(12, play.Get<WeaponController>("Player").current_ammo);
+        Assert.Equal("ak74", ((Item)play.Field("Player", "WeaponController", "weaponItem")).name);
     }
 
     private static void Shoot(Play play, float x, float y) => play.Do($"stick AimStick {x} {y}", "wait 0.04", "stick AimStick 0 0", "wait 0.2");

@@ -24,6 +24,11 @@ public class EnvironmentTests
         GameTime.SetGameTime(2005, 10, 26, 20, 24, 0);
         play.Do("wait 1");
         Assert.Equal("night", source.clip.name);
+        // A destroyed manager no longer answers the clock.
+        Object.Destroy(play.Get<AudioManager>("Music"));
+        GameTime.SetGameTime(2005, 10, 26, 12, 0, 0);
+        play.Do("wait 1");
+        Assert.Equal("night", source.clip.name);
     }
 
     [Fact]
@@ -54,7 +59,7 @@ public class EnvironmentTests
     public void J3_left_slows_centre_is_one()
     {
         var play = new Play("call TimeSlider Slider.set_value 2", "wait 1", "call TimeSlider CMTimeScaler.UpdateTime");
-        Assert.EndsWith("Замедленно в 3 раз", play.Get<Text>("TimeText").text);
+        Assert.EndsWith("Замедленно в 3 раза", play.Get<Text>("TimeText").text);
         Assert.Equal(1 / 3f, Time.timeScale, 4);
         play.Do("call TimeSlider Slider.set_value 5", "wait 3", "call TimeSlider CMTimeScaler.UpdateTime");
         Assert.EndsWith("Усторенно в 1 раз", play.Get<Text>("TimeText").text);
@@ -136,8 +141,10 @@ public class EnvironmentTests
         var camera = play.Get<Camera>("Main Camera");
         Place(play, 14, 13).Do("wait 1");
         Assert.Equal(new[] { 0.2f, 0.2f, 4 }, new[] { Alpha(play, "Roof"), Alpha(play, "Roof2"), camera.orthographicSize });
+        Assert.False(play.Find("Fog").activeSelf);
         Place(play, 14, 9).Do("wait 1");
         Assert.Equal(new[] { 1f, 1f, 5 }, new[] { Alpha(play, "Roof"), Alpha(play, "Roof2"), camera.orthographicSize });
+        Assert.True(play.Find("Fog").activeSelf);
 
         Place(play, 19, 11).Do("key W down", "wait 1", "key W up");
         Assert.Equal("door open", DoorSprite(play));
