@@ -110,14 +110,14 @@ public class CarEnvi : MonoBehaviour, IInteract
     }
 
     /// <summary>
-    /// ready stays false for time_growth seconds. With reset false, sprites needs at least two
-    /// entries.
+    /// ready stays false for time_growth seconds, then the grown sprite shows, so sprites needs at
+    /// least two entries.
     /// </summary>
     IEnumerator Step(bool reset)
     {
         ready = false;
         yield return new WaitForSeconds(time_growth);
-        sp.sprite = sprites[reset ? 0 : 1];
+        sp.sprite = sprites[1];
         ready = true;
     }
 

@@ -58,10 +58,12 @@ public class ItemMenu: MonoBehaviour, IPointerExitHandler
 
         else if (usesItem is armorItem)
         {
+            UseBtt.text = "Использовать";
         }
 
         else if (usesItem is weaponItem)
         {
+            UseBtt.text = "Использовать";
         }
         else
         {
@@ -78,6 +80,8 @@ public class ItemMenu: MonoBehaviour, IPointerExitHandler
             }else if(usesItem.name=="sewing Kit"){
                 UseBtt.text = "Залатать";
             }else if(usesItem.name=="f1_grenade"){
+                UseBtt.text = "Метнуть";
+            }else if(usesItem.name=="flaer"){
                 UseBtt.text = "Метнуть";
             }else if(usesItem.name=="matches" && ActionLog.GetValue("around fireplace") != false){
                 UseBtt.text = "Разжечь";

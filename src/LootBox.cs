@@ -46,9 +46,9 @@ public class LootBox : MonoBehaviour, IInteract
     {
        
 
-        // The bound is rolled again on every loop check, so the item count is not a single draw
-        // from 1..spawn_count.
-        for (int i = 0; i < Random.Range(1, spawn_count + 1); i++)
+        // The item count is a single draw from 1..spawn_count.
+        int count = Random.Range(1, spawn_count + 1);
+        for (int i = 0; i < count; i++)
         {
             float p = Random.Range(0, 100);
             print(p);
@@ -74,9 +74,8 @@ public class LootBox : MonoBehaviour, IInteract
             }
             else
             {
-                // An empty roll ends the whole call, which also skips the sprite swap and removal
-                // below.
-                return;
+                // An empty roll ends the rolls; the sprite swap and removal below still run.
+                break;
             }
             int pose = Random.Range(0, loot_point.Length);
 

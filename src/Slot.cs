@@ -75,8 +75,8 @@ public class Slot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
     }
     /// <summary>
     /// Amount is added to what the slot already holds, but durability is overwritten rather than
-    /// merged. This overload leaves ammo alone, so a pistol or rifle pushes this slot's existing
-    /// ammo to the controller.
+    /// merged. This overload leaves ammo alone, so a pistol or rifle in a weapon slot pushes this
+    /// slot's existing ammo to the controller.
     /// </summary>
     public bool SetSlot(Item other_item, int amount, int durability)
     {
@@ -95,7 +95,7 @@ public class Slot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
             }
             icon.color = new Color(1, 1, 1, 1);
             isEmpty = false;
-            if(item.item_type == ItemType.pistol || item.item_type == ItemType.rifle)
+            if(slotType != ItemType.none && (item.item_type == ItemType.pistol || item.item_type == ItemType.rifle))
             {
                 FindObjectOfType<WeaponController>().current_ammo = ammo;
             }
@@ -129,7 +129,7 @@ public class Slot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
             }
             icon.color = new Color(1, 1, 1, 1);
             isEmpty = false;
-            if (item.item_type == ItemType.pistol || item.item_type == ItemType.rifle)
+            if (slotType != ItemType.none && (item.item_type == ItemType.pistol || item.item_type == ItemType.rifle))
             {
                 FindObjectOfType<WeaponController>().current_ammo = ammo;
             }
@@ -166,7 +166,7 @@ public class Slot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
             }
             icon.color = new Color(1, 1, 1, 1);
             isEmpty = false;
-            if (item.item_type == ItemType.pistol || item.item_type == ItemType.rifle)
+            if (slotType != ItemType.none && (item.item_type == ItemType.pistol || item.item_type == ItemType.rifle))
             {
                 print(weapon_controller);
                 print(ammo);
@@ -525,11 +525,11 @@ public class Slot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
                     if (selectedSlot.slotType == item.item_type || selectedSlot.slotType == ItemType.none)
                     {
                         int slot_ammo = this.ammo;
-                        selectedSlot.SetSlot(item, amount, durability, slot_ammo);
-                        // A drop slot moved into the inventory removes its ground object and then
-                        // itself.
-                        if (!is_drop_slot) { ClearSlot(); }
-                        else
+                        bool canSet = selectedSlot.SetSlot(item, amount, durability, slot_ammo);
+                        // A refused move leaves this slot as it is. A drop slot moved into the
+                        // inventory removes its ground object and then itself.
+                        if (canSet && !is_drop_slot) { ClearSlot(); }
+                        else if (canSet)
                         {
                             Destroy(local_io.gameObject);
                             Destroy(gameObject);
@@ -609,11 +609,11 @@ public class Slot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
                     }
                 }
             }
-            // Dropping on the object named "drop panel" throws the whole stack to the ground.
+            // Dropping on the object named "drop panel" throws the whole stack to the ground; a
+            // refused drop keeps it in the slot.
             if (eventData.pointerCurrentRaycast.gameObject.name == "drop panel" && !is_drop_slot)
             {
-                FindObjectOfType<InventoryManager>().DropItem(item,amount,durability,ammo);
-                ClearSlot();
+                if (FindObjectOfType<InventoryManager>().DropItem(item,amount,durability,ammo)) { ClearSlot(); }
             }
         }
         // The icon always returns to its slot at defPos.

@@ -44,8 +44,9 @@ public class Struct : MonoBehaviour
     {
 
 
-        // Can spawn nothing, and the bound is rolled again on every loop check.
-        for (int _ = 0; _ < Random.Range(0, spawn_count + 1); _++)
+        // Can spawn nothing; the count is a single draw from 0..spawn_count.
+        int count = Random.Range(0, spawn_count + 1);
+        for (int _ = 0; _ < count; _++)
         {
             float p = Random.Range(0, 100);
             var ordered_loot = loot_list.OrderBy(loot => loot.chanse);
@@ -61,14 +62,14 @@ public class Struct : MonoBehaviour
             }
             if (spawn_loot.Count == 0)
             {
-                // The first empty roll or null point ends the whole batch.
+                // The first empty roll, missing point or null point ends the whole batch.
                 return;
             }
             Loot result = spawn_loot[Random.Range(0, spawn_loot.Count)];
 
             int pose = Random.Range(0, loot_point.Length);
 
-            if (loot_point[pose] == null)
+            if (loot_point.Length == 0 || loot_point[pose] == null)
             {
                 return;
             }

@@ -147,6 +147,10 @@ public class CombatTests
         play.Do("click SwitchWeaponButton", "click ReloadButton", "wait 2.1");
         Assert.Equal(22, gun.current_ammo);
         Assert.Equal(22, play.Get<Slot>("RifleSlot").ammo);
+        // A pistol moved between inventory slots leaves the rifle's rounds alone.
+        play.Get<Slot>("Slot3").SetSlot(play.world.items["pm"], 1, 100);
+        play.Do("drag Slot3 Slot4");
+        Assert.Equal(22, gun.current_ammo);
         Assert.Equal(1, play.Field("WeaponManager", "WeaponManager", "id_slot"));
 
         ammo.SetSlot(play.world.items["5.45x39"], 50, 100);

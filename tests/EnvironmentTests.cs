@@ -194,6 +194,14 @@ public class EnvironmentTests
             Assert.Contains(item.item.name, new[] { "canned food", "bandage", "scrap" });
             Assert.True(Vector2.Distance(item.transform.position, point.position) <= 0.43f);
         }
+        // A struct with no loot points spawns nothing and the next one still rolls.
+        Loot(play).ForEach(Object.DestroyImmediate);
+        play.Get<Struct>("Shed").loot_point = new Transform[0];
+        World.Set(play.Get<Struct>("Shed"), "spawn_count", 30);
+        new GameObject("Spawner2").AddComponent<Spawner>();
+        play.Do("wait 0.1");
+        Assert.NotEmpty(Loot(play));
+        Assert.All(Loot(play), i => Assert.Equal("Garage", i.transform.parent.parent.name));
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -72,6 +73,20 @@ public class WorldObjectsTests
         Assert.Single(play.Find("CarWreck").GetComponentsInChildren<ItemObject>());
         play.Do("wait 20");
         Assert.True(wreck.ready);
+        Assert.Equal("wreck full", play.Get<SpriteRenderer>("CarWreck").sprite.name);
+    }
+
+    [Fact]
+    public void J9_a_loot_box_whose_later_roll_is_empty_still_opens_once()
+    {
+        var play = At(new Play(), -10.5f, 5);
+        var box = play.Get<LootBox>("LootBox");
+        World.Set(box, "loot_list", new List<LootBox.Loot> { new LootBox.Loot { chanse = 50, item = play.world.items["matches"], amount = Vector2.one } });
+        World.Set(box, "spawn_count", 10);
+        Random.InitState(1);
+        play.Do("call Player PlayerMove.Interact");
+        Assert.Equal("box open", play.Get<SpriteRenderer>("LootBox").sprite.name);
+        Assert.NotEmpty(play.Find("LootBox").GetComponentsInChildren<ItemObject>());
     }
 
     [Fact]
@@ -83,6 +98,10 @@ public class WorldObjectsTests
         play.Do("drag Slot2 \"drop panel\"");
         Assert.True(play.Get<Slot>("Slot2").isEmpty);
         Assert.Equal(3, Ground("apple").Single().amount);
+        // A stack the drop refuses (here one with no count) stays in its slot.
+        play.Get<Slot>("Slot1").SetSlot(play.world.items["ak74"], 0, 100);
+        play.Do("drag Slot1 \"drop panel\"");
+        Assert.Equal("ak74", play.Get<Slot>("Slot1").item?.name);
     }
 
     [Fact]
@@ -100,6 +119,11 @@ public class WorldObjectsTests
         // From the drop list, what does not fit stays on the ground.
         play.Do("drag \"DropSlot(Clone)\" Slot3");
         Assert.Equal(5, play.Get<Slot>("Slot3").amount);
+        Assert.Equal(3, Ground("apple").Single().amount);
+        // A blocked empty slot refuses a move: the stack and the ground object stay.
+        play.Get<Slot>("Slot4").block_slot = true;
+        play.Do("drag Slot2 Slot4", "drag \"DropSlot(Clone)\" Slot4");
+        Assert.Equal(2, play.Get<Slot>("Slot2").amount);
         Assert.Equal(3, Ground("apple").Single().amount);
     }
 
