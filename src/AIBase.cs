@@ -39,6 +39,9 @@ public class AIBase : MonoBehaviour
     public bool optimize_idle;
     public bool optimize_idle_cheking;
     public Vector2 lastDir;
+    // The running Attack and Idle, which StopCoroutine needs to stop them.
+    protected IEnumerator attack_routine;
+    protected IEnumerator idle_routine;
 
     public float run_speed = 2.8f;
     public float walk_speed = 1.4f;
@@ -106,7 +109,7 @@ public class AIBase : MonoBehaviour
                     {
                         if (idle)
                         {
-                            StopCoroutine(Idle());
+                            StopCoroutine(idle_routine);
                             idle = false;
                         }
                         agent.speed = run_speed;
@@ -117,12 +120,14 @@ public class AIBase : MonoBehaviour
                         if (!idle && !attack && !player_noticed)
                         {
                             idle = true;
-                            StartCoroutine(Idle());
+                            StartCoroutine(idle_routine = Idle());
                         }
 
                         if (attack)
                         {
-                            StopCoroutine(Attack());
+                            StopCoroutine(attack_routine);
+                            // A stopped Attack may have left the Animator off.
+                            anim.enabled = true;
                             attack = false;
                         }
                     }
@@ -132,7 +137,7 @@ public class AIBase : MonoBehaviour
                 // does not wait for the check cycle.
                 if (!attack && player_noticed && player && Vector2.Distance(transform.position, player.position) <= enemyItem.damage_zone)
                 {
-                    StartCoroutine(Attack());
+                    StartCoroutine(attack_routine = Attack());
                     attack = true;
                 }
 
@@ -147,13 +152,14 @@ public class AIBase : MonoBehaviour
                 if (!idle && !attack && !player_noticed)
                 {
                     idle = true;
-                    StartCoroutine(Idle());
+                    StartCoroutine(idle_routine = Idle());
                 }
 
 
                 if (attack)
                 {
-                    StopCoroutine(Attack());
+                    StopCoroutine(attack_routine);
+                    anim.enabled = true;
                     attack = false;
                 }
             }
@@ -204,17 +210,20 @@ public class AIBase : MonoBehaviour
 
         if (attack)
         {
-            StopCoroutine(Attack());
+            // ZedShooterAi sets attack without running Attack.
+            if (attack_routine != null)
+                StopCoroutine(attack_routine);
+            anim.enabled = true;
             attack = false;
         }
 
         if (idle)
         {
-            StopCoroutine(Idle());
+            StopCoroutine(idle_routine);
             idle = false;
         }
 
-        agent.speed = UnityEngine.Random.Range(0, 1) == 0 ? walk_speed : run_speed;
+        agent.speed = UnityEngine.Random.Range(0, 2) == 0 ? walk_speed : run_speed;
         MoveTo(pos);
         // Moving from now on; else the next Updater starts Idle, whose wait holds the agent at speed 0.
         movement = true;
@@ -223,8 +232,8 @@ public class AIBase : MonoBehaviour
 
     public virtual void TakeDamage(int damage)
     {
-        // Armor is subtracted from each hit, so damage 10 with armor 1 removes 9.
-        health -= damage - armor;
+        // Armor is subtracted from each hit, so damage 10 with armor 1 removes 9; armor never heals.
+        health -= Mathf.Max(damage - armor, 0);
         DebugMess.Mess($"{damage - armor}", Color.red, true, gameObject);
 
         if (health <= 0)
@@ -253,8 +262,10 @@ public class AIBase : MonoBehaviour
         Vector3 point = new Vector2(transform.position.x + UnityEngine.Random.Range(-size, size), transform.position.y + UnityEngine.Random.Range(-size, size));
         Vector2 dir = point - transform.position + new Vector3(0, 0);
         // The destination is the first collider on cheking_layers in that direction, within twice
-        // the box size. It is not the random point itself.
-        point = Physics2D.Raycast(transform.position, dir.normalized, size * 2, ai_settings.cheking_layers).point;
+        // the box size, or the random point itself when the ray hits nothing.
+        var hit = Physics2D.Raycast(transform.position, dir.normalized, size * 2, ai_settings.cheking_layers);
+        if (hit.collider)
+            point = hit.point;
         agent.speed = walk_speed;
         MoveTo(point);
     }
@@ -273,6 +284,8 @@ public class AIBase : MonoBehaviour
             optimize_idle = true;
             movement = false;
             idle = false;
+            // The check is stopped with the rest, so Updater may start a new one on waking.
+            cheking = false;
             agent.isStopped = true;
             StopAllCoroutines();
         }
@@ -296,7 +309,7 @@ public class AIBase : MonoBehaviour
 
             // When the target breaks line of sight, the enemy heads to its last position and then
             // stops chasing.
-            if (player_noticed && hit.collider && hit.collider.gameObject.layer != LayerMask.NameToLayer("Player"))
+            if (player_noticed && hit.collider && hit.collider.gameObject.layer != LayerMask.NameToLayer("Player") && hit.collider.gameObject.layer != LayerMask.NameToLayer("Car"))
             {
                 MoveTo(player.transform.position);
                 player_noticed = false;
@@ -422,9 +435,9 @@ public class AIBase : MonoBehaviour
         }
 
         GameObject corpse = new GameObject();
-        // Requires at least one die sprite. The corpse lasts 60 s, and the enemy is removed at
-        // once.
-        corpse.AddComponent<SpriteRenderer>().sprite = dieSprites[dieID];
+        // With no die sprites the corpse has no sprite. The corpse lasts 60 s, and the enemy is
+        // removed at once.
+        corpse.AddComponent<SpriteRenderer>().sprite = dieSprites.Length != 0 ? dieSprites[dieID] : null;
         corpse.GetComponent<SpriteRenderer>().sortingOrder = 1;
         corpse.transform.position = transform.GetChild(0).position;
         corpse.name = name;

@@ -14,7 +14,7 @@ public class ZedScreamerAi : AIBase
 
     /// <summary>
     /// Halts, plays the scream and spawns the _AngryTo prefab at its own position. It cannot scream
-    /// again for 10 s.
+    /// again for 10 s unless it loses the target meanwhile.
     /// </summary>
     public override IEnumerator Attack()
     {
@@ -45,7 +45,7 @@ public class ZedScreamerAi : AIBase
                     {
                         if (idle)
                         {
-                            StopCoroutine(Idle());
+                            StopCoroutine(idle_routine);
                             idle = false;
                         }
                     }
@@ -54,12 +54,12 @@ public class ZedScreamerAi : AIBase
                         if (!idle && !attack && !player_noticed)
                         {
                             idle = true;
-                            StartCoroutine(Idle());
+                            StartCoroutine(idle_routine = Idle());
                         }
 
                         if (attack)
                         {
-                            StopCoroutine(Attack());
+                            StopCoroutine(attack_routine);
                             attack = false;
                         }
                     }
@@ -67,7 +67,7 @@ public class ZedScreamerAi : AIBase
 
                 if (!attack && player_noticed && player && Vector2.Distance(transform.position, player.position) <= enemyItem.damage_zone)
                 {
-                    StartCoroutine(Attack());
+                    StartCoroutine(attack_routine = Attack());
                     attack = true;
                 }
 
@@ -82,13 +82,13 @@ public class ZedScreamerAi : AIBase
                 if (!idle && !attack && !player_noticed)
                 {
                     idle = true;
-                    StartCoroutine(Idle());
+                    StartCoroutine(idle_routine = Idle());
                 }
 
 
                 if (attack)
                 {
-                    StopCoroutine(Attack());
+                    StopCoroutine(attack_routine);
                     attack = false;
                 }
             }

@@ -47,7 +47,7 @@ public class ZedShooterAi : AIBase
                     {
                         if (idle)
                         {
-                            StopCoroutine(Idle());
+                            StopCoroutine(idle_routine);
                             idle = false;
                         }
 
@@ -62,7 +62,7 @@ public class ZedShooterAi : AIBase
                         if (!idle && !attack && !player_noticed)
                         {
                             idle = true;
-                            StartCoroutine(Idle());
+                            StartCoroutine(idle_routine = Idle());
                         }
 
                         if (attack)
@@ -100,7 +100,7 @@ public class ZedShooterAi : AIBase
                     if (!idle && !attack && !player_noticed)
                     {
                         idle = true;
-                        StartCoroutine(Idle());
+                        StartCoroutine(idle_routine = Idle());
                     }
 
                     if (attack)

@@ -19,6 +19,30 @@ public class EnemiesTests
 
     private static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector2.Distance(expected, actual) < 0.05f, expected + " != " + actual);
 
+    /// <summary>A session with the zombie NAME moved into the open at 0,-40, nothing within 20, and the player 1.2 below it.</summary>
+    private static T InTheOpen<T>(out Play play, string name) where T : AIBase
+    {
+        play = new Play();
+        var zed = play.Get<T>(name);
+        zed.transform.position = new Vector3(0, -40);
+        play.Find("Player").transform.position = new Vector3(0, -41.2f);
+        return zed;
+    }
+
+    /// <summary>A car, its controller off, health 100, armor 3.</summary>
+    private static CarHaracteristics Car(Vector3 at)
+    {
+        var car = new GameObject("Test car", typeof(BoxCollider2D)) { tag = "Car", layer = 10 };
+        car.transform.position = at;
+        car.AddComponent<CarController>().enabled = false;
+        var stats = car.AddComponent<CarHaracteristics>();
+        World.Set(stats, "health_slider", car.AddComponent<Slider>());
+        World.Set(stats, "fuel_slider", car.AddComponent<Slider>());
+        stats.health = 100;
+        stats.armor = 3;
+        return stats;
+    }
+
     [Fact]
     public void J23_zombie_notices_chases_punches_bleeds_and_dies_into_drop_and_corpse()
     {
@@ -60,6 +84,61 @@ public class EnemiesTests
             var p = play.Find(name).transform.position;
             Assert.True(Mathf.Abs(p.x - x) < 3.5f && Mathf.Abs(p.y) > 1.5f && Mathf.Abs(p.y) < 9.5f, name + " at " + p);
         }
+    }
+
+    [Fact]
+    public void J23_zombie_in_the_open_wanders_near_itself_and_notices_again_after_resting()
+    {
+        var zed = InTheOpen<AIBase>(out var play, "Zombie");
+        var player = play.Find("Player").transform;
+        player.position = Vector3.zero;
+        zed.player = player;
+        play.Do("wait 3.2");
+        Assert.True(Vector2.Distance(zed.agent.destination, new Vector2(0, -40)) < 15, "to " + zed.agent.destination);
+
+        // The player passes while a sight check waits and the 8 s rest check (at 11 s) finds nobody.
+        play.Do("wait 7.5");
+        player.position = zed.transform.position + new Vector3(0, 1.2f);
+        play.Do("wait 0.1");
+        player.position = Vector3.zero;
+        play.Do("wait 0.3");
+        Assert.True(zed.optimize_idle);
+        player.position = zed.transform.position + new Vector3(0, 1.2f);
+        play.Do("wait 1");
+        Assert.True(zed.player_noticed);
+    }
+
+    [Fact]
+    public void J23_an_explosion_ends_the_punch_of_a_zombie_that_lost_the_player_and_a_car_stays_in_sight()
+    {
+        var zed = InTheOpen<AIBase>(out var play, "Zombie");
+        var player = play.Find("Player").transform;
+        var health = play.Get<PlayerHaracteristics>("Player");
+        zed.attack_speed = 4;
+        play.Do("wait 1");
+        Assert.InRange(health.player_health, 91, 95);
+        player.position = Vector3.zero;
+        play.Do("wait 0.7");
+        var blast = new GameObject("Blast", typeof(BoxCollider2D)) { layer = 11 };
+        blast.GetComponent<BoxCollider2D>().isTrigger = true;
+        blast.transform.position = zed.transform.position + new Vector3(1, 0);
+        play.Do("wait 0.1");
+        Assert.True(zed.anim.enabled);
+        // Back within the ended punch's 4 s: one punch, the next only 4 s after it.
+        player.position = zed.transform.position + new Vector3(0, -1.2f);
+        var before = health.player_health;
+        play.Do("wait 3");
+        Assert.InRange(before - health.player_health, 5, 9);
+
+        zed = InTheOpen<AIBase>(out play, "Zombie");
+        // A car seen on the Car layer stays noticed at every check.
+        play.Find("Player").transform.position = Vector3.zero;
+        var car = Car(new Vector3(0, -38));
+        car.GetComponent<CarController>().enable = true;
+        play.Do("wait 1");
+        for (int i = 0; i < 10; i++, play.Do("wait 0.1"))
+            Assert.True(zed.player_noticed, "car lost at " + Time.time);
+        Assert.True(car.health < 100);
     }
 
     [Fact]
@@ -130,6 +209,23 @@ public class EnemiesTests
     }
 
     [Fact]
+    public void J24_screamer_that_loses_the_player_screams_on_return_and_then_waits_10_s()
+    {
+        var screamer = InTheOpen<ZedScreamerAi>(out var play, "Screamer");
+        var player = play.Find("Player").transform;
+        play.Do("wait 1");
+        Assert.Equal(1, Count("AngryTo(Clone)", -30));
+        // Out of sight and back: a second scream, and no third one when the first one's 10 s end.
+        player.position = Vector3.zero;
+        play.Do("wait 1.2");
+        player.position = screamer.transform.position + new Vector3(0, -1.2f);
+        play.Do("wait 0.7");
+        Assert.Equal(1, Count("AngryTo(Clone)", -30));
+        play.Do("wait 8.3");
+        Assert.Equal(0, Count("AngryTo(Clone)", -30));
+    }
+
+    [Fact]
     public void J25_a_scream_sends_a_zombie_inside_the_alert_to_the_player()
     {
         var play = new Play();
@@ -177,15 +273,8 @@ public class EnemiesTests
 
         play.Find("Player").transform.position = new Vector3(45, 0);
         var walker = play.Get<EnemyBase>("Walker");
-        var car = new GameObject("Test car", typeof(BoxCollider2D)) { tag = "Car", layer = 10 };
-        car.transform.position = walker.transform.position + new Vector3(walker.transform.position.x < 34 ? 1.5f : -1.5f, 0);
-        var controller = car.AddComponent<CarController>();
-        controller.enabled = false;
-        var stats = car.AddComponent<CarHaracteristics>();
-        World.Set(stats, "health_slider", car.AddComponent<Slider>());
-        World.Set(stats, "fuel_slider", car.AddComponent<Slider>());
-        stats.health = 100;
-        stats.armor = 3;
+        var stats = Car(walker.transform.position + new Vector3(walker.transform.position.x < 34 ? 1.5f : -1.5f, 0));
+        var controller = stats.GetComponent<CarController>();
         play.Do("wait 0.2");
         Assert.False(walker.run_to_player);
         controller.enable = true;
