@@ -54,6 +54,10 @@ public class EnemyBase : MonoBehaviour
 
     private int dieID;
 
+    // The running letsMoveTo and ChekPlayer, which StopCoroutine needs to stop them.
+    private IEnumerator move_routine;
+    private IEnumerator chek_routine;
+
 
     /// <summary>
     /// Every write that leaves zero or less calls Die. Die ignores calls after the first, so hits
@@ -104,8 +108,8 @@ public class EnemyBase : MonoBehaviour
 
     public virtual void TakeDamage(int damage)
     {
-        // Armour is subtracted per hit: damage 10 against armour 3 removes 7 health.
-        enemy_health -= damage - enemy_armor;
+        // Armour is subtracted per hit: damage 10 against armour 3 removes 7 health; it never heals.
+        enemy_health -= Mathf.Max(damage - enemy_armor, 0);
         DebugMess.Mess((damage - enemy_armor).ToString(), Color.red, true, gameObject);
     }
 
@@ -147,15 +151,15 @@ public class EnemyBase : MonoBehaviour
                         Damage((int)Random.Range(enemyItem.damage.x, enemyItem.damage.y));
                         moveTo = player.transform.position;
                         animator.anim.SetBool("walk", false);
-                        StopCoroutine(letsMoveTo());
+                        StopCoroutine(move_routine);
                         print("walk fase 90");
                     }
                     else
                     {
                         moveTo = player.transform.position;
                         animator.anim.SetBool("walk", false);
-                        StopCoroutine(letsMoveTo());
-                        StartCoroutine(letsMoveTo());
+                        StopCoroutine(move_routine);
+                        StartCoroutine(move_routine = letsMoveTo());
                         print("walk false 98");
                     }
                 }
@@ -186,11 +190,11 @@ public class EnemyBase : MonoBehaviour
         // A car target takes priority. Car damage stops once its health is zero or less.
         if(playerHaracteristics != null && carHaracteristics == null)
         {
-            playerHaracteristics.player_health -= damage - playerHaracteristics.player_armor;
+            playerHaracteristics.player_health -= Mathf.Max(damage - playerHaracteristics.player_armor, 0);
         }
         else if(carHaracteristics != null && carHaracteristics.health >0)
         {
-            carHaracteristics.health -= damage - carHaracteristics.armor;
+            carHaracteristics.health -= Mathf.Max(damage - carHaracteristics.armor, 0);
         }
     }
 
@@ -205,6 +209,8 @@ public class EnemyBase : MonoBehaviour
             IsDie = true;
         }
 
+        // Ends the sight checks and movement, so the dying enemy bites no more.
+        StopAllCoroutines();
         agent.isStopped = true;
         agent.speed = 0;
         // With no die sprites, dieID stays 0 and the trigger is "die1".
@@ -236,7 +242,7 @@ public class EnemyBase : MonoBehaviour
         // The corpse is a separate object so it outlives Destroy(gameObject) below. It is removed
         // after 60 seconds.
         GameObject body = new GameObject();
-        body.AddComponent<SpriteRenderer>().sprite = dieSprites[dieID];
+        body.AddComponent<SpriteRenderer>().sprite = dieSprites.Length > 0 ? dieSprites[dieID] : null;
         body.GetComponent<SpriteRenderer>().sortingOrder = 1;
         // Child 0 holds the visuals, so the corpse sits where the sprite was drawn.
         body.transform.position = transform.GetChild(0).position;
@@ -257,15 +263,16 @@ public class EnemyBase : MonoBehaviour
         agent.ResetPath();
         while (true)
         {
-            StopCoroutine(letsMoveTo());
             yield return new WaitForSeconds(Random.Range(2f, 15f));
             if (run_to_player)
             {
-                yield return null;
+                continue;
             }
             moveTo = new Vector2(Random.Range(-5f, 5f), Random.Range(-5f, 5f));
             moveTo += (Vector2)transform.position;
-            StartCoroutine(letsMoveTo());
+            if (move_routine != null)
+                StopCoroutine(move_routine);
+            StartCoroutine(move_routine = letsMoveTo());
         }
     }
 
@@ -365,10 +372,11 @@ public class EnemyBase : MonoBehaviour
         speed = enemyItem.walk_speed;
         agent.speed = speed;
         animator.anim.SetBool("walk", true);
-        StopCoroutine(letsMoveTo());
-        if (!around_player)
+        if (move_routine != null)
+            StopCoroutine(move_routine);
+        if (!around_player && chek_routine != null)
         {
-            StopCoroutine(ChekPlayer());
+            StopCoroutine(chek_routine);
         }
     }
 
@@ -388,9 +396,13 @@ public class EnemyBase : MonoBehaviour
                     return;
                 }
                 // Set before FaskChek because the raycast aims at player.
+                var chased = player;
                 player = collision.transform;
                 if (!FaskChek() || player == null)
                 {
+                    // An unseen newcomer does not take over the chase.
+                    if (run_to_player)
+                        player = chased;
                     return;
                 }
                 StopRun();
@@ -403,8 +415,11 @@ public class EnemyBase : MonoBehaviour
                 moveTo = player.position;
                 speed = enemyItem.run_speed;
                 animator.anim.SetBool("walk", false);
-                StartCoroutine(ChekPlayer());
-                StartCoroutine(letsMoveTo());
+                // A sight loop kept for a target still inside must not run beside the new one.
+                if (chek_routine != null)
+                    StopCoroutine(chek_routine);
+                StartCoroutine(move_routine = letsMoveTo());
+                StartCoroutine(chek_routine = ChekPlayer());
             }
         }
         if (collision.tag == "Car")
@@ -437,8 +452,11 @@ public class EnemyBase : MonoBehaviour
                 moveTo = player.position;
                 speed = enemyItem.run_speed;
                 animator.anim.SetBool("walk", false);
-                StartCoroutine(ChekPlayer());
-                StartCoroutine(letsMoveTo());
+                // A sight loop kept for a target still inside must not run beside the new one.
+                if (chek_routine != null)
+                    StopCoroutine(chek_routine);
+                StartCoroutine(move_routine = letsMoveTo());
+                StartCoroutine(chek_routine = ChekPlayer());
             }
         }
     }
@@ -480,8 +498,8 @@ public class EnemyBase : MonoBehaviour
         moveTo = player.position;
         speed = enemyItem.run_speed;
         animator.anim.SetBool("walk", false);
-        StartCoroutine(ChekPlayer());
-        StartCoroutine(letsMoveTo());
+        StartCoroutine(move_routine = letsMoveTo());
+        StartCoroutine(chek_routine = ChekPlayer());
     }
 
     /// <summary>

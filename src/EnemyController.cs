@@ -69,6 +69,10 @@ public class EnemyController : MonoBehaviour, Ienemy
 
     private GameObject last_mtc;
 
+    // The running letsMoveTo and ChekPlayer, which StopCoroutine needs to stop them.
+    private IEnumerator move_routine;
+    private IEnumerator chek_routine;
+
     
     /// <summary>
     /// A result of zero or below calls Die, which acts only once.
@@ -110,8 +114,8 @@ public class EnemyController : MonoBehaviour, Ienemy
 
     public void TakeDamage(int damage)
     {
-        // Damage 10 against armour 3 removes 7 health.
-        enemy_health -= damage - enemy_armor;
+        // Damage 10 against armour 3 removes 7 health; armour never heals.
+        enemy_health -= Mathf.Max(damage - enemy_armor, 0);
         DebugMess.Mess((damage - enemy_armor).ToString(), Color.red, gameObject);
     }
 
@@ -152,15 +156,15 @@ public class EnemyController : MonoBehaviour, Ienemy
                         Damage((int)Random.Range(enemyItem.damage.x, enemyItem.damage.y));
                         moveTo = player.transform.position;
                         animator.anim.SetBool("walk", false);
-                        StopCoroutine(letsMoveTo());
-                        StartCoroutine(letsMoveTo());
+                        StopCoroutine(move_routine);
+                        StartCoroutine(move_routine = letsMoveTo());
                     }
                     else
                     {
                         moveTo = player.transform.position;
                         animator.anim.SetBool("walk", false);
-                        StopCoroutine(letsMoveTo());
-                        StartCoroutine(letsMoveTo());
+                        StopCoroutine(move_routine);
+                        StartCoroutine(move_routine = letsMoveTo());
                     }
                 }
                 else
@@ -190,11 +194,11 @@ public class EnemyController : MonoBehaviour, Ienemy
         // A car target comes first. Car damage stops once its health is zero or less.
         if (playerHaracteristics != null && carHaracteristics == null)
         {
-            playerHaracteristics.player_health -= damage - playerHaracteristics.player_armor;
+            playerHaracteristics.player_health -= Mathf.Max(damage - playerHaracteristics.player_armor, 0);
         }
         else if (carHaracteristics != null && carHaracteristics.health > 0)
         {
-            carHaracteristics.health -= damage - carHaracteristics.armor;
+            carHaracteristics.health -= Mathf.Max(damage - carHaracteristics.armor, 0);
         }
     }
 
@@ -208,6 +212,8 @@ public class EnemyController : MonoBehaviour, Ienemy
         {
             IsDie = true;
         }
+        // Ends the sight checks and movement, so the dying enemy bites no more.
+        StopAllCoroutines();
         agent.isStopped = true;
         agent.speed = 0;
         if (dieSprites.Length > 0)
@@ -236,7 +242,7 @@ public class EnemyController : MonoBehaviour, Ienemy
 
         // A separate object so the corpse outlives this one. It is removed after 60 s.
         GameObject body = new GameObject();
-        body.AddComponent<SpriteRenderer>().sprite = dieSprites[dieID];
+        body.AddComponent<SpriteRenderer>().sprite = dieSprites.Length > 0 ? dieSprites[dieID] : null;
         body.GetComponent<SpriteRenderer>().sortingOrder = 1;
         body.transform.position = transform.GetChild(0).position;
         body.name = name;
@@ -262,15 +268,16 @@ public class EnemyController : MonoBehaviour, Ienemy
         agent.ResetPath();
         while (true)
         {
-            StopCoroutine(letsMoveTo());
             yield return new WaitForSeconds(Random.Range(2f, 15f));
             if (run_to_player)
             {
-                yield return null;
+                continue;
             }
             moveTo = new Vector2(Random.Range(-5f, 5f), Random.Range(-5f, 5f));
             moveTo += (Vector2)transform.position;
-            StartCoroutine(letsMoveTo());
+            if (move_routine != null)
+                StopCoroutine(move_routine);
+            StartCoroutine(move_routine = letsMoveTo());
         }
     }
 
@@ -357,10 +364,11 @@ public class EnemyController : MonoBehaviour, Ienemy
         speed = enemyItem.walk_speed;
         agent.speed = speed;
         animator.anim.SetBool("walk", true);
-        StopCoroutine(letsMoveTo());
-        if (!around_player)
+        if (move_routine != null)
+            StopCoroutine(move_routine);
+        if (!around_player && chek_routine != null)
         {
-            StopCoroutine(ChekPlayer());
+            StopCoroutine(chek_routine);
         }
     }
 
@@ -378,9 +386,13 @@ public class EnemyController : MonoBehaviour, Ienemy
                 return;
             }
             // Set first because FaskChek aims the raycast at player.
+            var chased = player;
             player = collision.transform;
             if (!FaskChek() || player == null)
             {
+                // An unseen newcomer does not take over the chase.
+                if (run_to_player)
+                    player = chased;
                 return;
             }
             StopRun();
@@ -403,8 +415,11 @@ public class EnemyController : MonoBehaviour, Ienemy
             moveTo = player.position;
             speed = enemyItem.run_speed;
             animator.anim.SetBool("walk", false);
-            StartCoroutine(ChekPlayer());
-            StartCoroutine(letsMoveTo());
+            // A sight loop kept for a target still inside must not run beside the new one.
+            if (chek_routine != null)
+                StopCoroutine(chek_routine);
+            StartCoroutine(move_routine = letsMoveTo());
+            StartCoroutine(chek_routine = ChekPlayer());
         }
         if (collision.tag == "Car")
         {
@@ -445,8 +460,11 @@ public class EnemyController : MonoBehaviour, Ienemy
             moveTo = player.position;
             speed = enemyItem.run_speed;
             animator.anim.SetBool("walk", false);
-            StartCoroutine(ChekPlayer());
-            StartCoroutine(letsMoveTo());
+            // A sight loop kept for a target still inside must not run beside the new one.
+            if (chek_routine != null)
+                StopCoroutine(chek_routine);
+            StartCoroutine(move_routine = letsMoveTo());
+            StartCoroutine(chek_routine = ChekPlayer());
         }
     }
     /// <summary>
@@ -486,8 +504,8 @@ public class EnemyController : MonoBehaviour, Ienemy
         moveTo = player.position;
         speed = enemyItem.run_speed;
         animator.anim.SetBool("walk", false);
-        StartCoroutine(ChekPlayer());
-        StartCoroutine(letsMoveTo());
+        StartCoroutine(move_routine = letsMoveTo());
+        StartCoroutine(chek_routine = ChekPlayer());
     }
 
     public void MoveTo(Transform transform)

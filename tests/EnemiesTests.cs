@@ -258,6 +258,44 @@ public class EnemiesTests
     }
 
     [Fact]
+    public void J26_crawler_bites_once_in_3_s_after_the_player_steps_out_and_back()
+    {
+        var play = new Play();
+        var health = play.Get<PlayerHaracteristics>("Player");
+        var player = play.Find("Player").transform;
+        var crawler = play.Find("Crawler").transform;
+        player.position = crawler.position + new Vector3(0, 2);
+        play.Do("wait 1");
+        // Out of its trigger, still in sight, and back: the old sight loop ends, one bite in 3 s.
+        player.position = crawler.position + new Vector3(0, -4);
+        play.Do("wait 0.2");
+        player.position = crawler.position + new Vector3(0, -1.5f);
+        play.Do("wait 0.1");
+        var before = health.player_health;
+        play.Do("wait 5.8");
+        Assert.InRange(before - health.player_health, 5, 9);
+    }
+
+    [Fact]
+    public void J26_walker_and_crawler_without_die_sprites_shrug_off_small_hits_and_stop_biting_when_killed()
+    {
+        var play = new Play();
+        var health = play.Get<PlayerHaracteristics>("Player");
+        foreach (var (name, type, chase) in new[] { ("Walker", typeof(EnemyBase), "wait 4.6"), ("Crawler", typeof(EnemyController), "wait 5.5") })
+        {
+            var enemy = play.Find(name);
+            World.Set(enemy.GetComponent(type), "dieSprites", new Sprite[0]);
+            play.Find("Player").transform.position = enemy.transform.position + new Vector3(0, enemy.transform.position.y < -3.5f ? 2 : -2);
+            play.Do(chase, "call \"" + name + " body\" HitColl.TakeDamage 1");
+            Assert.Equal(50, (int)play.Field(name, type.Name, "current_health"));
+            var bitten = health.player_health;
+            play.Do("call \"" + name + " body\" HitColl.TakeDamage 60", "wait 1.1");
+            Assert.Equal(bitten, health.player_health);
+            Assert.True(enemy == null);
+        }
+    }
+
+    [Fact]
     public void J26_screaming_crawler_wanders_toxic_crawler_leaves_clouds_cars_only_when_enabled()
     {
         var play = At(49, -3.5f, "wait 0.1");
