@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The cars' part of the scene (J15, J21, J22): one drivable car with its seat and exit, the car
+/// The cars' part of the scene: one drivable car with its seat and exit, the car
 /// manager with the enter button, the driving UI (speedometer, health and fuel sliders), the alert
 /// and explosion prefabs, a wall to drive into, and gasoline and a toolbox lying by the car.
 /// Area: x -16..-6, y -14..-4.

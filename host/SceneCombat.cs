@@ -2,9 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Combat: the throw layer and its prefabs (J16), the build layer and the brush under "Envi" (J17),
-/// the weapon manager, its slots and the player's firearm parts (J18, J19) and the melee controller
-/// (J20). World objects sit at x 4..12, y -4..4; the UI under "Canvas".
+/// Combat: the throw layer and its prefabs, the build layer and the brush under "Envi",
+/// the weapon manager, its slots and the player's firearm parts and the melee controller.
+/// World objects sit at x 4..12, y -4..4; the UI under "Canvas".
 /// </summary>
 public partial class World
 {
@@ -14,7 +14,7 @@ public partial class World
         var item_menu_script = item_menu.GetComponent<ItemMenu>();
         var character = player.transform.GetChild(0).gameObject;
 
-        // ---- J16 throwing ----
+        // ---- throwing ----
         var throw_layer = Ui("ThrowLayer", canvas, 960, 540, typeof(Image), typeof(ThrowingManager));
         throw_layer.GetComponent<Image>().raycastTarget = false;
         var throwing = throw_layer.GetComponent<ThrowingManager>();
@@ -42,7 +42,7 @@ public partial class World
         Set(molotov_script, "count", 5);
         Set(molotov_script, "radius", 1.5f);
 
-        // ---- J17 building ----
+        // ---- building ----
         var build_layer = Ui("BuildLayer", canvas, 960, 540, typeof(Image), typeof(BuildManager));
         build_layer.GetComponent<Image>().raycastTarget = false;
         var build = build_layer.GetComponent<BuildManager>();
@@ -71,7 +71,7 @@ public partial class World
             item.ghost_vert_build = new Sprite(name + " vertical ghost");
         }
 
-        // ---- J18 firearms, J19 bullets ----
+        // ---- firearms, bullets ----
         ((ammoItem)items["5.45x39"]).prefabAmmo = bullet;
         ((ammoItem)items["9x18"]).prefabAmmo = bullet;
         ((weaponItem)items["ak74"]).reload_time = 1;
@@ -120,7 +120,7 @@ public partial class World
         weapon_controller.scope_direction = aim_marker;
         Set(weapon_controller, "angry", angry_to.GetComponent<AngryTo>());
 
-        // ---- J20 melee ----
+        // ---- melee ----
         var melee = Make("Melee", player, typeof(MeleeController));
         // On Ignore Raycast (2): the reach is no body, enemies' sight rays pass it to the player.
         melee.layer = 2;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J15 car service, J21 driving, J22 car damage.</summary>
+/// <summary>Car service, driving, car damage.</summary>
 public class CarsTests
 {
     /// <summary>A session with the player standing by the car's left door, inside its trigger.</summary>
@@ -14,7 +14,7 @@ public class CarsTests
     }
 
     [Fact]
-    public void J21_enter_drive_turn_and_leave_the_car()
+    public void enter_drive_turn_and_leave_the_car()
     {
         var play = AtCar("key W down", "wait 0.1", "key W up");
         // Walking by the car leaves its throttle alone.
@@ -59,7 +59,7 @@ public class CarsTests
     }
 
     [Fact]
-    public void J21_buttons_press_like_keys_and_clear_the_opposite()
+    public void buttons_press_like_keys_and_clear_the_opposite()
     {
         var play = AtCar("click IntoCarButton", "call CarManager CarManager.DOWN_MoveUp", "wait 1");
         var car = play.Get<CarController>("Car");
@@ -79,7 +79,7 @@ public class CarsTests
     }
 
     [Fact]
-    public void J21_an_empty_tank_stops_pushing_and_an_empty_seat_list_exits_at_the_origin()
+    public void an_empty_tank_stops_pushing_and_an_empty_seat_list_exits_at_the_origin()
     {
         var play = AtCar();
         play.Get<CarHaracteristics>("Car").fuel = 0;
@@ -94,7 +94,7 @@ public class CarsTests
     }
 
     [Fact]
-    public void J22_driving_into_the_wall_takes_health_and_the_slider_follows()
+    public void driving_into_the_wall_takes_health_and_the_slider_follows()
     {
         var play = AtCar("click IntoCarButton", "key W down", "wait 2");
         var stats = play.Get<CarHaracteristics>("Car");
@@ -105,7 +105,7 @@ public class CarsTests
     }
 
     [Fact]
-    public void J22_hits_below_speed_2_are_free_faster_ones_cost_the_truncated_speed()
+    public void hits_below_speed_2_are_free_faster_ones_cost_the_truncated_speed()
     {
         var play = new Play();
         var car = play.Find("Car");
@@ -121,7 +121,7 @@ public class CarsTests
     }
 
     [Fact]
-    public void J22_armor_soaks_damage_the_car_stops_at_0_and_explodes_once_at_minus_100()
+    public void armor_soaks_damage_the_car_stops_at_0_and_explodes_once_at_minus_100()
     {
         var play = AtCar("click IntoCarButton", "call Car CarHaracteristics.TakeDamage 10");
         var stats = play.Get<CarHaracteristics>("Car");
@@ -147,7 +147,7 @@ public class CarsTests
     }
 
     [Fact]
-    public void J15_gasoline_and_toolbox_serve_the_car_only_next_to_it()
+    public void gasoline_and_toolbox_serve_the_car_only_next_to_it()
     {
         var play = AtCar("call GameManager PickUp.PickUpItem", "call GameManager PickUp.PickUpItem");
         var stats = play.Get<CarHaracteristics>("Car");

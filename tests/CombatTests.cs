@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J16 throwing, J17 building, J18 firearms, J19 bullets, J20 melee.</summary>
+/// <summary>Throwing, building, firearms, bullets, melee.</summary>
 public class CombatTests
 {
     /// <summary>A session with the item in Slot1 and the inventory open, as after picking it up.</summary>
@@ -17,7 +17,7 @@ public class CombatTests
     private static GameObject Clone(string name) => GameObject.Find(name + "(Clone)");
 
     [Fact]
-    public void J16_a_grenade_flies_to_the_tap_and_explodes_after_its_fuse()
+    public void a_grenade_flies_to_the_tap_and_explodes_after_its_fuse()
     {
         // The camera is on the player at 0,0: screen x 1392 is 4 units to the right.
         var play = With("f1_grenade", 2, "click Slot1", "call ItemMenu ItemMenu.UseItem");
@@ -38,7 +38,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J16_a_molotov_spreads_flames_and_a_second_tap_throws_nothing()
+    public void a_molotov_spreads_flames_and_a_second_tap_throws_nothing()
     {
         var play = With("molotov cocktail", 1, "click Slot1", "call ItemMenu ItemMenu.UseItem", "click ThrowLayer 960 900");
         Assert.False(play.Get<Image>("ThrowLayer").raycastTarget);
@@ -58,7 +58,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J17_barbed_wire_ghost_is_dragged_turned_vertical_and_built()
+    public void barbed_wire_ghost_is_dragged_turned_vertical_and_built()
     {
         var play = With("barbedwire", 1, "click Slot1", "call ItemMenu ItemMenu.UseItem");
         var brush = play.Find("Brush");
@@ -79,7 +79,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J17_a_claymore_turns_the_ghost_and_cancel_builds_nothing()
+    public void a_claymore_turns_the_ghost_and_cancel_builds_nothing()
     {
         var play = With("claymore", 1, "click Slot1", "call ItemMenu ItemMenu.UseItem", "click RotateButton");
         var brush = play.Find("Brush");
@@ -103,7 +103,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J18_rifle_reloads_fires_a_volley_with_spread_and_scopes()
+    public void rifle_reloads_fires_a_volley_with_spread_and_scopes()
     {
         var play = Armed();
         var gun = play.Get<WeaponController>("Player");
@@ -142,7 +142,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J18_reload_takes_only_what_is_missing_and_what_is_there()
+    public void reload_takes_only_what_is_missing_and_what_is_there()
     {
         var play = Armed();
         var gun = play.Get<WeaponController>("Player");
@@ -175,7 +175,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J18_switching_skips_empty_firearm_slots_and_picks_slots()
+    public void switching_skips_empty_firearm_slots_and_picks_slots()
     {
         var play = Armed();
         var manager = play.Get<WeaponManager>("WeaponManager");
@@ -203,7 +203,7 @@ public class CombatTests
     private static void Shoot(Play play, float x, float y) => play.Do($"stick AimStick {x} {y}", "wait 0.04", "stick AimStick 0 0", "wait 0.2");
 
     [Fact]
-    public void J19_a_round_takes_its_damage_off_the_zombie_and_the_car()
+    public void a_round_takes_its_damage_off_the_zombie_and_the_car()
     {
         var play = Armed();
         play.Get<WeaponController>("Player").current_ammo = 3;
@@ -222,7 +222,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J19_a_bullet_spares_its_sender_hurts_the_player_and_expires()
+    public void a_bullet_spares_its_sender_hurts_the_player_and_expires()
     {
         var play = new Play();
         var player = play.Find("Player");
@@ -249,7 +249,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J20_bare_hands_outline_the_zombie_and_hit_it_in_reach()
+    public void bare_hands_outline_the_zombie_and_hit_it_in_reach()
     {
         var play = new Play();
         play.Find("Player").transform.position = new Vector3(34, 3.5f);
@@ -270,7 +270,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void J20_the_melee_slot_weapon_sets_damage_and_rate()
+    public void the_melee_slot_weapon_sets_damage_and_rate()
     {
         var play = With("knife", 1, "drag Slot1 MeleeSlot");
         play.Find("Player").transform.position = new Vector3(34, 4.2f);

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>J23 zombie, J24 zombie kinds, J25 alert, J26 older enemies, J27 player health (the pen at x 30..60).</summary>
+/// <summary>Zombie, zombie kinds, alert, older enemies, player health (the pen at x 30..60).</summary>
 public class EnemiesTests
 {
     private static Play At(float x, float y, params string[] commands)
@@ -44,7 +44,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J23_zombie_notices_chases_punches_bleeds_and_dies_into_drop_and_corpse()
+    public void zombie_notices_chases_punches_bleeds_and_dies_into_drop_and_corpse()
     {
         var play = At(34, 3, "wait 1.5");
         var zed = play.Get<AIBase>("Zombie");
@@ -67,7 +67,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J23_zombies_wander_inside_their_cells_and_lose_the_player_behind_a_wall()
+    public void zombies_wander_inside_their_cells_and_lose_the_player_behind_a_wall()
     {
         var play = At(34, 3.5f, "wait 0.6");
         var zed = play.Get<AIBase>("Zombie");
@@ -87,7 +87,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J23_zombie_in_the_open_wanders_near_itself_and_notices_again_after_resting()
+    public void zombie_in_the_open_wanders_near_itself_and_notices_again_after_resting()
     {
         var zed = InTheOpen<AIBase>(out var play, "Zombie");
         var player = play.Find("Player").transform;
@@ -109,7 +109,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J23_an_explosion_ends_the_punch_of_a_zombie_that_lost_the_player_and_a_car_stays_in_sight()
+    public void an_explosion_ends_the_punch_of_a_zombie_that_lost_the_player_and_a_car_stays_in_sight()
     {
         var zed = InTheOpen<AIBase>(out var play, "Zombie");
         var player = play.Find("Player").transform;
@@ -142,7 +142,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J23_J25_alerts_draw_only_zombies_that_have_not_noticed_and_last_a_second()
+    public void alerts_draw_only_zombies_that_have_not_noticed_and_last_a_second()
     {
         var play = new Play("wait 0.1");
         var zed = play.Get<AIBase>("Zombie");
@@ -173,7 +173,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J24_shooter_fires_its_magazine_at_the_player_then_reloads_for_5_s()
+    public void shooter_fires_its_magazine_at_the_player_then_reloads_for_5_s()
     {
         var play = At(49, 4.2f, "wait 3.5");
         var health = play.Get<PlayerHaracteristics>("Player");
@@ -186,7 +186,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J24_screamer_screams_and_stands_toxic_keeps_one_cloud_and_leaves_one()
+    public void screamer_screams_and_stands_toxic_keeps_one_cloud_and_leaves_one()
     {
         var play = At(41, 4, "wait 0.7");
         var screamer = play.Get<ZedScreamerAi>("Screamer");
@@ -209,7 +209,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J24_screamer_that_loses_the_player_screams_on_return_and_then_waits_10_s()
+    public void screamer_that_loses_the_player_screams_on_return_and_then_waits_10_s()
     {
         var screamer = InTheOpen<ZedScreamerAi>(out var play, "Screamer");
         var player = play.Find("Player").transform;
@@ -226,7 +226,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J25_a_scream_sends_a_zombie_inside_the_alert_to_the_player()
+    public void a_scream_sends_a_zombie_inside_the_alert_to_the_player()
     {
         var play = new Play();
         var zed = play.Get<AIBase>("Zombie");
@@ -238,7 +238,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J26_walker_and_crawler_chase_bite_take_damage_die_and_drop()
+    public void walker_and_crawler_chase_bite_take_damage_die_and_drop()
     {
         var play = At(34, -3.5f, "wait 3");
         var health = play.Get<PlayerHaracteristics>("Player");
@@ -258,7 +258,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J26_crawler_bites_once_in_3_s_after_the_player_steps_out_and_back()
+    public void crawler_bites_once_in_3_s_after_the_player_steps_out_and_back()
     {
         var play = new Play();
         var health = play.Get<PlayerHaracteristics>("Player");
@@ -277,7 +277,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J26_walker_and_crawler_without_die_sprites_shrug_off_small_hits_and_stop_biting_when_killed()
+    public void walker_and_crawler_without_die_sprites_shrug_off_small_hits_and_stop_biting_when_killed()
     {
         var play = new Play();
         var health = play.Get<PlayerHaracteristics>("Player");
@@ -296,7 +296,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J26_screaming_crawler_wanders_toxic_crawler_leaves_clouds_cars_only_when_enabled()
+    public void screaming_crawler_wanders_toxic_crawler_leaves_clouds_cars_only_when_enabled()
     {
         var play = At(49, -3.5f, "wait 0.1");
         Assert.Equal("screamed", play.Get<Animator>("Screaming Crawler body").last_trigger);
@@ -322,7 +322,7 @@ public class EnemiesTests
     }
 
     [Fact]
-    public void J27_health_falls_by_damage_less_armor_and_the_game_ends_once()
+    public void health_falls_by_damage_less_armor_and_the_game_ends_once()
     {
         var play = new Play();
         var health = play.Get<PlayerHaracteristics>("Player");

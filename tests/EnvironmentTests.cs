@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J2 to J7, J28, J30, J31: music, time speed, messages, camera, buildings, loot, creative menu, console.</summary>
+/// <summary>Music, time speed, messages, camera, buildings, loot, creative menu, console.</summary>
 public class EnvironmentTests
 {
     static Play Place(Play play, float x, float y) { play.Find("Player").transform.position = new Vector3(x, y); return play; }
@@ -15,7 +15,7 @@ public class EnvironmentTests
     static List<ItemObject> Loot(Play play) => play.Find("loot").GetComponentsInChildren<ItemObject>().ToList();
 
     [Fact]
-    public void J2_music_follows_day_and_night()
+    public void music_follows_day_and_night()
     {
         var play = new Play("wait 1");
         var source = play.Get<AudioSource>("Music");
@@ -32,7 +32,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J2_night_from_20_24_to_3_50_and_no_restart()
+    public void night_from_20_24_to_3_50_and_no_restart()
     {
         var play = new Play();
         var source = play.Get<AudioSource>("Music");
@@ -48,7 +48,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J3_slider_text_and_time_scale()
+    public void slider_text_and_time_scale()
     {
         var play = new Play("call TimeSlider Slider.set_value 8", "wait 1", "call TimeSlider CMTimeScaler.UpdateTime");
         Assert.Equal("09:20 26.10.2005\nУсторенно в 3 раза", play.Get<Text>("TimeText").text);
@@ -56,7 +56,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J3_left_slows_centre_is_one()
+    public void left_slows_centre_is_one()
     {
         var play = new Play("call TimeSlider Slider.set_value 2", "wait 1", "call TimeSlider CMTimeScaler.UpdateTime");
         Assert.EndsWith("Замедленно в 3 раза", play.Get<Text>("TimeText").text);
@@ -67,7 +67,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J4_buttons_set_time_scale_and_say_so()
+    public void buttons_set_time_scale_and_say_so()
     {
         var play = new Play();
         foreach (var (button, scale, text) in new[] { ("X025", .25f, "Замедленно в 4р"), ("X05", .5f, "Замедленно в 2р"),
@@ -80,7 +80,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J5_five_overloads_float_copies()
+    public void five_overloads_float_copies()
     {
         var play = new Play();
         var player = play.Find("Player");
@@ -106,7 +106,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J5_longer_text_floats_slower_within_2_to_5()
+    public void longer_text_floats_slower_within_2_to_5()
     {
         var play = new Play();
         var before = Copies(play);
@@ -116,7 +116,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J6_camera_follows_resizes_flies_out_and_fades_sprites()
+    public void camera_follows_resizes_flies_out_and_fades_sprites()
     {
         var play = new Play();
         var camera = play.Get<Camera>("Main Camera");
@@ -135,7 +135,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J7_roof_door_and_bunker_react_to_the_player()
+    public void roof_door_and_bunker_react_to_the_player()
     {
         var play = new Play();
         var camera = play.Get<Camera>("Main Camera");
@@ -167,7 +167,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J7_from_above_door_reach_enemy_blocked_door_late_sprites()
+    public void from_above_door_reach_enemy_blocked_door_late_sprites()
     {
         var play = new Play();
         Place(play, 14, 15.5f).Do("wait 1");
@@ -190,7 +190,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J28_structs_roll_loot_at_their_points()
+    public void structs_roll_loot_at_their_points()
     {
         var play = new Play();
         Assert.NotEmpty(Loot(play));
@@ -212,7 +212,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J28_lower_chanse_likelier_and_repeats_while_spawn()
+    public void lower_chanse_likelier_and_repeats_while_spawn()
     {
         var play = new Play();
         Loot(play).ForEach(Object.DestroyImmediate);
@@ -238,7 +238,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J30_menu_places_deletes_and_turns_pages()
+    public void menu_places_deletes_and_turns_pages()
     {
         var play = new Play();
         Assert.Equal(new[] { "Crate", "Barrel" }, play.Find("Page1").GetComponentsInChildren<FolderButton>().Select(f => f.text.text));
@@ -261,7 +261,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J30_own_prefab_per_button_and_missing_one_reported()
+    public void own_prefab_per_button_and_missing_one_reported()
     {
         var play = new Play();
         var barrel = play.Find("Page1").GetComponentsInChildren<FolderButton>()[1];
@@ -275,7 +275,7 @@ public class EnvironmentTests
     }
 
     [Fact]
-    public void J31_console_placeholder_and_output()
+    public void console_placeholder_and_output()
     {
         // Without a field there is nothing to read.
         var play = new Play("show Console", "call Console developCMD.get_cmd_outputField", "call Console developCMD.set_cmd_inputField CmdInput");

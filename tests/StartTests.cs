@@ -1,11 +1,11 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1 clock and light, J8 player movement, J10 pick up.</summary>
+/// <summary>Clock and light, player movement, pick up.</summary>
 public class StartTests
 {
     [Fact]
-    public void J1_clock_starts_at_its_date_and_the_light_follows_the_curve()
+    public void clock_starts_at_its_date_and_the_light_follows_the_curve()
     {
         var play = new Play();
         var light = play.Get<Light>("Sun");
@@ -20,7 +20,7 @@ public class StartTests
     }
 
     [Fact]
-    public void J1_clock_wraps_days_and_months_with_february_of_29_days()
+    public void clock_wraps_days_and_months_with_february_of_29_days()
     {
         GameTime.SetGameTime(2005, 2, 29, 23, 59, 59);
         GameTime.TickTack(1, 1, 1, 1);
@@ -32,7 +32,7 @@ public class StartTests
     }
 
     [Fact]
-    public void J8_stick_moves_and_turns_the_player_and_stopmove_holds_it()
+    public void stick_moves_and_turns_the_player_and_stopmove_holds_it()
     {
         var play = new Play("stick MoveStick 1 0", "wait 1");
         var player = play.Find("Player").transform;
@@ -50,7 +50,7 @@ public class StartTests
     }
 
     [Fact]
-    public void J10_pick_up_moves_the_item_in_reach_into_a_slot()
+    public void pick_up_moves_the_item_in_reach_into_a_slot()
     {
         var play = new Play("call GameManager PickUp.PickUpItem", "wait 0.1");
         var slot = play.Get<Slot>("Slot1");
@@ -61,7 +61,7 @@ public class StartTests
     }
 
     [Fact]
-    public void J10_a_full_inventory_leaves_the_item_lying()
+    public void a_full_inventory_leaves_the_item_lying()
     {
         var play = new Play();
         foreach (var slot in play.world.Find("Inventory").GetComponentsInChildren<Slot>(true))

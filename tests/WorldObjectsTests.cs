@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J9 world objects, J11 inventory drag and drop, J12 item menu, J13 clothing, J14 fireplace, J29 action log.</summary>
+/// <summary>World objects, inventory drag and drop, item menu, clothing, fireplace, action log.</summary>
 public class WorldObjectsTests
 {
     private static Play At(Play play, float x, float y)
@@ -26,7 +26,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J9_interact_drains_the_pump_opens_the_box_loots_the_wreck_and_harvests_the_plant()
+    public void interact_drains_the_pump_opens_the_box_loots_the_wreck_and_harvests_the_plant()
     {
         var play = At(new Play("call Waterpump Waterpump.SetWater 20"), -8, 5).Do("call Player PlayerMove.Interact");
         Assert.Equal(116, play.Get<PlayerHaracteristics>("Player").player_water);
@@ -51,7 +51,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J9_objects_refuse_when_unripe_empty_unready_or_from_the_wrong_side()
+    public void objects_refuse_when_unripe_empty_unready_or_from_the_wrong_side()
     {
         // An unripe plant gives nothing; one kept after harvest regrows from its first sprite.
         var play = At(new Play(), -8, 8).Do("call Player PlayerMove.Interact");
@@ -77,7 +77,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J9_a_loot_box_whose_later_roll_is_empty_still_opens_once()
+    public void a_loot_box_whose_later_roll_is_empty_still_opens_once()
     {
         var play = At(new Play(), -10.5f, 5);
         var box = play.Get<LootBox>("LootBox");
@@ -90,7 +90,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J11_drop_list_slot_moves_into_the_inventory_and_back_onto_the_drop_panel()
+    public void drop_list_slot_moves_into_the_inventory_and_back_onto_the_drop_panel()
     {
         var play = new Play("call GameManager InventoryManager.OpenInventory", "drag \"DropSlot(Clone)\" Slot2");
         Assert.Equal(3, play.Get<Slot>("Slot2").amount);
@@ -105,7 +105,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J11_drags_merge_with_overflow_swap_and_refuse_the_wrong_type()
+    public void drags_merge_with_overflow_swap_and_refuse_the_wrong_type()
     {
         var play = Holding(("apple", 4), ("apple", 3), ("water bottle", 1)).Do("drag Slot2 Slot1");
         Assert.Equal(5, play.Get<Slot>("Slot1").amount);
@@ -128,7 +128,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J11_a_slot_refuses_blocked_wrong_type_full_other_item_and_hidden()
+    public void a_slot_refuses_blocked_wrong_type_full_other_item_and_hidden()
     {
         var play = new Play();
         var items = play.world.items;
@@ -145,7 +145,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J12_item_menu_eats_informs_drops_and_closes()
+    public void item_menu_eats_informs_drops_and_closes()
     {
         var play = new Play("call GameManager PickUp.PickUpItem", "call GameManager InventoryManager.OpenInventory", "click Slot1");
         Assert.Equal("Съесть", play.Get<UnityEngine.UI.Text>("Label").text);
@@ -160,7 +160,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J13_worn_clothes_dress_and_label_and_the_backpack_drops_its_contents_when_taken_off()
+    public void worn_clothes_dress_and_label_and_the_backpack_drops_its_contents_when_taken_off()
     {
         var play = Holding(("cap", 1), ("backpack", 1), ("apple", 2)).Do("drag Slot1 HeadSlot", "drag Slot2 BackpackSlot");
         Assert.Equal("Head[cap] - 60%", play.Get<UnityEngine.UI.Text>("HeadLabel").text);
@@ -175,7 +175,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J13_duct_tape_and_sewing_kit_mend_worn_clothes_through_the_menu()
+    public void duct_tape_and_sewing_kit_mend_worn_clothes_through_the_menu()
     {
         var play = Holding(("cap", 1), ("duct tape", 2), ("sewing Kit", 2), ("vest", 1)).Do("drag Slot1 HeadSlot", "drag Slot4 VestSlot");
         play.Do("drag Slot2 HeadSlot", "call ItemMenu ItemMenu.UseItem");
@@ -191,7 +191,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J14_campfire_is_placed_lit_and_cooks_raw_meat()
+    public void campfire_is_placed_lit_and_cooks_raw_meat()
     {
         var play = At(Holding(("campfire", 1), ("matches", 1), ("raw meat", 2)), -15, 8);
         play.Do("click Slot1", "call ItemMenu ItemMenu.UseItem", "wait 0.1", "click Slot2");
@@ -208,7 +208,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J14_an_unlit_fire_refuses_food_and_one_burnt_out_mid_cook_gives_it_back()
+    public void an_unlit_fire_refuses_food_and_one_burnt_out_mid_cook_gives_it_back()
     {
         var play = At(Holding(("campfire", 1), ("matches", 1), ("raw meat", 2)), -15, 8);
         play.Do("click Slot1", "call ItemMenu ItemMenu.UseItem", "wait 0.1", "click Slot3", "call ItemMenu ItemMenu.UseItem");
@@ -223,7 +223,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J29_action_log_keeps_the_fireplace_while_the_player_is_around()
+    public void action_log_keeps_the_fireplace_while_the_player_is_around()
     {
         var play = At(Holding(("campfire", 1)), -15, 8).Do("click Slot1", "call ItemMenu ItemMenu.UseItem", "wait 0.1");
         Assert.Equal("campfire(Clone)", ((Object)ActionLog.GetValue("around fireplace")).name);
@@ -233,7 +233,7 @@ public class WorldObjectsTests
     }
 
     [Fact]
-    public void J29_action_log_keeps_ten_messages_and_the_latest_car()
+    public void action_log_keeps_ten_messages_and_the_latest_car()
     {
         new Play();
         ActionLog.Action("first", null);
