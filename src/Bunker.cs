@@ -14,7 +14,7 @@ public class Bunker : MonoBehaviour
         // child's first child the spawn point.
         grid = GameObject.Find("map").transform.GetChild(0).gameObject;
         bunker = GameObject.Find("map").transform.GetChild(4).gameObject;
-        spawn_point = GameObject.Find("map").transform.GetChild(4).GetChild(0).transform;
+        spawn_point = GameObject.Find("map").transform.GetChild(4).GetChild(0);
     }
     private void OnCollisionEnter2D(Collision2D collision)
     {

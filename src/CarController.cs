@@ -93,15 +93,15 @@ public class CarController : MonoBehaviour, IInteract
 
     private Vector2 AngleToVector(float angle)
     {
-        float y = (float)Mathf.Sin(angle * Mathf.PI / 180);
-        float x = (float)Mathf.Cos(angle * Mathf.PI / 180);
+        float y = Mathf.Sin(angle * Mathf.PI / 180);
+        float x = Mathf.Cos(angle * Mathf.PI / 180);
 
         return new Vector2(x, y);
     }
 
-    private Vector2 RoundVector(Vector2 vector, int f)
+    private Vector2 RoundVector(Vector2 vector, int digits)
     {
-        return new Vector2((float)Math.Round(vector.x, f), (float)Math.Round(vector.y, f));
+        return new Vector2((float)Math.Round(vector.x, digits), (float)Math.Round(vector.y, digits));
     }
 
     private Vector2 FloorVector(Vector2 vector)
@@ -123,18 +123,18 @@ public class CarController : MonoBehaviour, IInteract
 
     public Vector2 EscapePoint()
     {
-        var new_transform = Vector2.zero;
+        var escape_point = Vector2.zero;
         // The first active seat wins. With none active, the exit point is the world origin.
         foreach (var t in sits)
         {
             if (t.gameObject.activeSelf == true)
             {
-                new_transform = t.position;
+                escape_point = t.position;
                 break;
             }
         }
 
-        return new_transform;
+        return escape_point;
     }
 
     public bool isEnabled() => true;
@@ -143,10 +143,10 @@ public class CarController : MonoBehaviour, IInteract
     {
         // Impacts below relative speed 2 do nothing. Above that, health drops by the truncated
         // speed (5.7 gives 5), and armor is not applied.
-        var force = collision.relativeVelocity.magnitude;
-        if (force >= 2)
+        var impact_speed = collision.relativeVelocity.magnitude;
+        if (impact_speed >= 2)
         {
-            GetComponent<CarHaracteristics>().health -= (int)force;
+            GetComponent<CarHaracteristics>().health -= (int)impact_speed;
         }
     }
 }

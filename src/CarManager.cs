@@ -135,7 +135,7 @@ public class CarManager : MonoBehaviour
         var time_speed = Mathf.Clamp(current_car_controller.car_speed, 0f, 2f);
         // A divisor between 1.05 and 1.1. Each use divides force, e.g. 100 becomes about 90.9 at
         // 1.1.
-        var force_speed = Mathf.Clamp(current_car_controller.car_speed, (float)1.05, (float)1.1);
+        var force_divisor = Mathf.Clamp(current_car_controller.car_speed, 1.05f, 1.1f);
         // Space overrides the throttle keys.
         if ((move_up || Input.GetKey(KeyCode.W)) && !Input.GetKey(KeyCode.Space)) // Up
         {
@@ -180,14 +180,14 @@ public class CarManager : MonoBehaviour
             }
             else
             {
-                current_car_controller.force /= (force_speed);
+                current_car_controller.force /= (force_divisor);
             }
             current_car_controller.pressed = false;
         }
         // The handbrake divides force again, on top of any decay above.
         if (handbrake || Input.GetKey(KeyCode.Space))
         {
-            current_car_controller.force /= force_speed;
+            current_car_controller.force /= force_divisor;
         }
 
         // Поворот

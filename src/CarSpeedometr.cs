@@ -24,7 +24,6 @@ public class CarSpeedometr : MonoBehaviour
     {
         var angle = -unit * (float)Math.Round(speed,1) + offset_angle;
         // arrow_speed 1 jumps straight to the target; lower values ease the arrow on each call.
-        var new_rotate = Quaternion.Lerp(arrow.rotation, Quaternion.Euler(0f, 0f, angle), arrow_speed);
-        arrow.rotation = new_rotate;
+        arrow.rotation = Quaternion.Lerp(arrow.rotation, Quaternion.Euler(0f, 0f, angle), arrow_speed);
     }
 }

@@ -9,8 +9,7 @@ public class SetMats : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        var qw = FindObjectsOfType<SpriteRenderer>();
-        foreach (var item in qw)
+        foreach (var item in FindObjectsOfType<SpriteRenderer>())
         {
             item.material = mat;
         }

@@ -48,24 +48,24 @@ public class StructFloor : MonoBehaviour
     IEnumerator HideFloor()
     {
         
-        float m_a = min_alpha;
+        float target_alpha = min_alpha;
         // Entering above the building's origin fades only to 0.5. Otherwise the fog is hidden and
         // the fade goes to min_alpha.
         if (player.position.y > transform.position.y)
         {
-            m_a = 0.5f;
+            target_alpha = 0.5f;
         }
         else if (darck_fog != null) { darck_fog.gameObject.SetActive(false); }
             // Size falls 3 per second and alpha 2 per second, so going from 1 to 0.2 takes about
             // 0.4 s.
-            while (mecamera.orthographicSize > size_range ||  roof[0].color.a > m_a)
+            while (mecamera.orthographicSize > size_range ||  roof[0].color.a > target_alpha)
         {
             if(mecamera.orthographicSize > size_range)
             {
                 mecamera.orthographicSize -= Time.deltaTime * 3;
             }
             float alpha = roof[0].color.a;
-            if (alpha > m_a)
+            if (alpha > target_alpha)
             {
                 for (int i = 0; i < roof.Length; i++)
                 {
@@ -79,7 +79,7 @@ public class StructFloor : MonoBehaviour
         mecamera.orthographicSize = size_range;
         for (int i = 0; i < roof.Length; i++)
         {
-            roof[i].color = new Color(1,1,1, m_a);
+            roof[i].color = new Color(1,1,1, target_alpha);
         }
         print("hide complete");
     }
