@@ -92,8 +92,6 @@ public class AIBase : MonoBehaviour
     /// </summary>
     public virtual void Updater()
     {
-        var _null = player != null;
-
         if (!optimize_idle && !IsDie)
         {
             if (around_player || player_noticed)
@@ -351,9 +349,9 @@ public class AIBase : MonoBehaviour
         }
 
         InstanceEffect(player.transform.position);
-        yield return new WaitForSeconds((float)attack_speed / 2);
+        yield return new WaitForSeconds(attack_speed / 2);
         anim.enabled = true;
-        yield return new WaitForSeconds((float)attack_speed / 2);
+        yield return new WaitForSeconds(attack_speed / 2);
         attack = false;
     }
 
@@ -515,18 +513,16 @@ public class AIBase : MonoBehaviour
 
     Vector2 AngleToVector(float angle)
     {
-        float y = (float)Mathf.Sin(angle * Mathf.Deg2Rad);
-        float x = (float)Mathf.Cos(angle * Mathf.Deg2Rad);
-        Vector2 _ret = new Vector2(x, y);
-        return _ret;
+        float y = Mathf.Sin(angle * Mathf.Deg2Rad);
+        float x = Mathf.Cos(angle * Mathf.Deg2Rad);
+        return new Vector2(x, y);
     }
 
     float VectorToAngle(Vector2 vector)
     {
         float x = vector.x - transform.position.x;
         float y = vector.y - transform.position.y;
-        float angle = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
-        return angle;
+        return Mathf.Atan2(y, x) * Mathf.Rad2Deg;
     }
 
 }

@@ -327,8 +327,8 @@ public class EnemyBase : MonoBehaviour
     /// </summary>
     public virtual Vector2 SetRotate(Vector2 vec)
     {
-        Vector2 recep = transform.position;
-        var dir = vec - recep; dir.Normalize();
+        Vector2 position = transform.position;
+        var dir = vec - position; dir.Normalize();
         if (Mathf.Abs(dir.x) >= Mathf.Abs(dir.y))
         {
             if (dir.x <= 0)

@@ -250,7 +250,7 @@ public class EnemyController : MonoBehaviour, Ienemy
         // The cloud is not parented, so it stays after this object is destroyed.
         if (toxic_cloud != null)
         {
-            var TC = Instantiate(toxic_cloud, transform.GetChild(0).position, transform.rotation);
+            Instantiate(toxic_cloud, transform.GetChild(0).position, transform.rotation);
         }
 
         Destroy(body, 60);
@@ -319,8 +319,8 @@ public class EnemyController : MonoBehaviour, Ienemy
     /// </summary>
     private Vector2 SetRotate(Vector2 vec)
     {
-        Vector2 recep = transform.position;
-        var dir = vec - recep; dir.Normalize();
+        Vector2 position = transform.position;
+        var dir = vec - position; dir.Normalize();
         if (Mathf.Abs(dir.x) >= Mathf.Abs(dir.y))
         {
             if (dir.x <= 0)
@@ -401,7 +401,7 @@ public class EnemyController : MonoBehaviour, Ienemy
             if (angryTo != null)
             {
                 StopAllCoroutines();
-                var AG = Instantiate(angryTo, transform.GetChild(0).position, transform.rotation);
+                Instantiate(angryTo, transform.GetChild(0).position, transform.rotation);
                 animator.anim.SetTrigger("screamed");
                 StartCoroutine(Idle());
                 return;
@@ -440,7 +440,7 @@ public class EnemyController : MonoBehaviour, Ienemy
             if (angryTo != null)
             {
                 StopAllCoroutines();
-                var AG = Instantiate(angryTo, transform.GetChild(0).position, transform.rotation);
+                Instantiate(angryTo, transform.GetChild(0).position, transform.rotation);
                 animator.anim.SetTrigger("screamed");
                 StartCoroutine(Idle());
                 return;

@@ -11,8 +11,7 @@ public class Spawner : MonoBehaviour
     {
         // Fills every Struct once at start, then again after a random 720–3600 s delay while spawn
         // is true. spawn is only checked when the loop resumes.
-        var t = FindObjectsOfType<Struct>();
-        foreach (var s in t)
+        foreach (var s in FindObjectsOfType<Struct>())
         {
             s.SpawnLoot();
         }
@@ -24,8 +23,7 @@ public class Spawner : MonoBehaviour
         while (spawn)
         {
             yield return new WaitForSeconds(Random.Range(repeating_spawn.x, repeating_spawn.y));
-            var t = FindObjectsOfType<Struct>();
-            foreach (var s in t)
+            foreach (var s in FindObjectsOfType<Struct>())
             {
                 s.SpawnLoot();
             }

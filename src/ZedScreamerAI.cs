@@ -28,8 +28,6 @@ public class ZedScreamerAi : AIBase
 
     public override void Updater()
     {
-        var _null = player != null;
-
         if (!optimize_idle && !IsDie)
         {
             if (around_player || player_noticed)

@@ -163,11 +163,10 @@ public class ZedShooterAi : AIBase
     {
         if (Time.time > nextTime && ammo > 0)
         {
-            // Atan2 takes the y offset first, which is what difX holds; a player straight above
-            // gives 90 degrees.
-            var difX = player.position.y - transform.position.y;
-            var difY = player.position.x - transform.position.x;
-            var angleRadians = Mathf.Atan2(difX, difY);
+            // A player straight above gives 90 degrees.
+            var difY = player.position.y - transform.position.y;
+            var difX = player.position.x - transform.position.x;
+            var angleRadians = Mathf.Atan2(difY, difX);
             var angle = angleRadians * Mathf.Rad2Deg;
 
             // The cooldown and one round are spent before the bullet is created.
