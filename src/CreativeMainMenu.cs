@@ -29,8 +29,8 @@ public class CreativeMainMenu : MonoBehaviour
     public void UpdateDelPan(string p, GameObject g)
     {
         // Adds a button that deletes g when clicked.
-        GameObject folderpan = Instantiate(del_button, del_parent);
-        folderpan.GetComponent<DelBtt>().Set(p, this, g);
+        GameObject delpan = Instantiate(del_button, del_parent);
+        delpan.GetComponent<DelBtt>().Set(p, this, g);
     }
 
     public void ShitchPage()

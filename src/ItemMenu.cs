@@ -43,16 +43,16 @@ public class ItemMenu: MonoBehaviour, IPointerExitHandler
         
         if (usesItem is foodItem)
         {
-            var az = usesItem as foodItem;
+            var food = usesItem as foodItem;
             // Any ActionLog value other than false counts as being near a fireplace; with the
             // cooked flag set, the item goes to the fire instead of being consumed.
-            if ((bool)az.cooked && ActionLog.GetValue("around fireplace") != false)
+            if ((bool)food.cooked && ActionLog.GetValue("around fireplace") != false)
             {
                 UseBtt.text = "Приготовить";
             }else{
                 // Ties go to eating: food 10 and water 10 gives "Съесть", food 5 and water 20
                 // gives "Выпить".
-                UseBtt.text = az.food_point>= az.water_point ? "Съесть" : "Выпить";
+                UseBtt.text = food.food_point>= food.water_point ? "Съесть" : "Выпить";
             }
         }
 
@@ -123,21 +123,21 @@ public class ItemMenu: MonoBehaviour, IPointerExitHandler
 
         if (usesItem is foodItem)
         {
-            var q = usesItem as foodItem;
-            if ((bool)q.cooked && ActionLog.GetValue("around fireplace") != false)
+            var food = usesItem as foodItem;
+            if ((bool)food.cooked && ActionLog.GetValue("around fireplace") != false)
             {
                 // One unit is spent only if the fireplace accepts the food.
-                if((ActionLog.GetValue("around fireplace") as fireplace).Groph(q)){
+                if((ActionLog.GetValue("around fireplace") as fireplace).Groph(food)){
                     usesSlot.amount -= 1;
                     usesSlot.UpdateAmount();
                 }
             }else{
-                UseBtt.text = q.food_point >= q.water_point ? "Съесть" : "Выпить";
+                UseBtt.text = food.food_point >= food.water_point ? "Съесть" : "Выпить";
                 // Points are added as stored, so a negative point lowers the stat.
-                ph.player_health += q.heal_point;
-                ph.player_hungry += q.food_point;
-                ph.player_water += q.water_point;
-                ph.player_temperarure += q.temperature_point;
+                ph.player_health += food.heal_point;
+                ph.player_hungry += food.food_point;
+                ph.player_water += food.water_point;
+                ph.player_temperarure += food.temperature_point;
                 
                 usesSlot.amount -= 1;
                 usesSlot.UpdateAmount();

@@ -39,8 +39,7 @@ public class Plant : MonoBehaviour, IInteract
     IEnumerator Step()
     {
         ready = false;
-        int index = 0;
-        index = this.index;
+        int index = this.index;
         while (time < time_growth)
         {
             yield return new WaitForSeconds(time_steps);

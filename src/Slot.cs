@@ -524,8 +524,7 @@ public class Slot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
                 {
                     if (selectedSlot.slotType == item.item_type || selectedSlot.slotType == ItemType.none)
                     {
-                        int slot_ammo = this.ammo;
-                        bool canSet = selectedSlot.SetSlot(item, amount, durability, slot_ammo);
+                        bool canSet = selectedSlot.SetSlot(item, amount, durability, ammo);
                         // A refused move leaves this slot as it is. A drop slot moved into the
                         // inventory removes its ground object and then itself.
                         if (canSet && !is_drop_slot) { ClearSlot(); }
@@ -545,12 +544,12 @@ public class Slot : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHand
                         // For example, with max 30, 25 plus 10 gives 35, so the target is set to
                         // 30 and 5 remain.
                         int summ = selectedSlot.amount += amount;
-                        int trash = 0;
+                        int overflow = 0;
                         if(summ > item.item_max_amount)
                         {
-                            trash = summ - item.item_max_amount;
-                            amount = trash;
-                            if (is_drop_slot) { local_io.amount = trash; }
+                            overflow = summ - item.item_max_amount;
+                            amount = overflow;
+                            if (is_drop_slot) { local_io.amount = overflow; }
                             selectedSlot.amount = item.item_max_amount;
                             RefreshText();
                         }

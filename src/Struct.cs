@@ -46,7 +46,7 @@ public class Struct : MonoBehaviour
 
         // Can spawn nothing; the count is a single draw from 0..spawn_count.
         int count = Random.Range(0, spawn_count + 1);
-        for (int _ = 0; _ < count; _++)
+        for (int i = 0; i < count; i++)
         {
             float p = Random.Range(0, 100);
             var ordered_loot = loot_list.OrderBy(loot => loot.chanse);

@@ -23,10 +23,10 @@ public class Waterpump : MonoBehaviour, IInteract
 
     public void Interact(object p)
     {
-        PlayerHaracteristics p1 = p as PlayerHaracteristics;
+        PlayerHaracteristics ph = p as PlayerHaracteristics;
         // Hands out at most 16 per use: with 10 left, the player gets 10 and the pump reads empty.
         int new_water = water >= 16 ? 16 : water;
-        p1.player_water += new_water;
+        ph.player_water += new_water;
         water -= new_water;
     }
 
