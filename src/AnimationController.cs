@@ -131,8 +131,8 @@ public class AnimationController : MonoBehaviour
     {
     }
 
-    public void Shoot(bool b)
+    public void Shoot(bool shooting)
     {
-        anim.SetBool("shoot", b);
+        anim.SetBool("shoot", shooting);
     }
 }

@@ -124,13 +124,13 @@ public class MeleeController : MonoBehaviour
         // Squared magnitudes are compared, which keeps the order without a square root. Find also
         // assigns current_enemy.
         var distance = Mathf.Infinity;
-        foreach (Transform i in around_enemy)
+        foreach (Transform enemy in around_enemy)
         {
-            var MinDist = i.transform.position - transform.position;
-            var curDist = MinDist.sqrMagnitude;
+            var offset = enemy.position - transform.position;
+            var curDist = offset.sqrMagnitude;
             if (curDist < distance)// ищем показатели, которые меньше первого показателя – текущей дистанции.
             {
-                current_enemy = i;
+                current_enemy = enemy;
                 distance = curDist;
             }
         }
@@ -144,8 +144,8 @@ public class MeleeController : MonoBehaviour
         // The effect sits 1/1.5, about 0.67 units, from this object toward the enemy, turned by
         // -90 degrees. It is parented here and destroyed after 2 s.
         Quaternion rot = Quaternion.Euler(0, 0, (-90) + VectorToAngle(vector));
-        Vector2 tak = AngleToVector(VectorToAngle(vector)).normalized / 1.5f + (Vector2)transform.position;
-        var eff = Instantiate(effect_prefab, tak, rot);
+        Vector2 effect_position = AngleToVector(VectorToAngle(vector)).normalized / 1.5f + (Vector2)transform.position;
+        var eff = Instantiate(effect_prefab, effect_position, rot);
         eff.transform.SetParent(transform);
         Destroy(eff, 2);
 

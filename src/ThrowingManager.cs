@@ -39,8 +39,8 @@ public class ThrowingManager : MonoBehaviour, IPointerClickHandler
         var dis = Vector2.Distance(player.position, pos);
         var rott = VectorToAngle(pos);
         // The thrown object spawns half a unit from the player toward the tap.
-        Vector2 tak = AngleToVector(VectorToAngle(pos)).normalized / 2 + (Vector2)player.transform.position;
-        var grenade = Instantiate(item_prefab, tak, Quaternion.Euler(0, 0, rott + offset));
+        Vector2 spawn_position = AngleToVector(VectorToAngle(pos)).normalized / 2 + (Vector2)player.transform.position;
+        var grenade = Instantiate(item_prefab, spawn_position, Quaternion.Euler(0, 0, rott + offset));
         Rigidbody2D grenade_rb = grenade.GetComponent<Rigidbody2D>();
         if (grenade.GetComponent<Grenade>())
         {

@@ -220,22 +220,21 @@ public class WeaponManager : MonoBehaviour
     private void Calculate()
     {
         Slot slot = inventory_manager.GetSlotByItem(current_weapon_item.ammo);
-        int current_ammo = slot.amount;
-        int mag_size = current_weapon_item.mag_size - weapon_controller.current_ammo;
-        if (current_ammo >= mag_size)
+        int stock_ammo = slot.amount;
+        int missing_ammo = current_weapon_item.mag_size - weapon_controller.current_ammo;
+        if (stock_ammo >= missing_ammo)
         {
-            int check = current_ammo - mag_size;
-            current_ammo = check;
-            slot.amount = check;
+            stock_ammo -= missing_ammo;
+            slot.amount = stock_ammo;
             slot.UpdateAmount();
-            collect_amount = mag_size;
+            collect_amount = missing_ammo;
 
         }
         else
         {
-            collect_amount = current_ammo;
-            current_ammo = 0;
-            slot.amount = current_ammo;
+            collect_amount = stock_ammo;
+            stock_ammo = 0;
+            slot.amount = stock_ammo;
             slot.UpdateAmount();
         }
     }
