@@ -258,7 +258,7 @@ public class AIBase : MonoBehaviour
 
         float size = ai_settings.max_distance_idle_point;
         Vector3 point = new Vector2(transform.position.x + UnityEngine.Random.Range(-size, size), transform.position.y + UnityEngine.Random.Range(-size, size));
-        Vector2 dir = point - transform.position + new Vector3(0, 0);
+        Vector2 dir = point - transform.position;
         // The destination is the first collider on cheking_layers in that direction, within twice
         // the box size, or the random point itself when the ray hits nothing.
         var hit = Physics2D.Raycast(transform.position, dir.normalized, size * 2, ai_settings.cheking_layers);
@@ -275,7 +275,7 @@ public class AIBase : MonoBehaviour
     public virtual IEnumerator OptimizeIlde()
     {
         yield return new WaitForSeconds(8);
-        Vector2 dir = player.transform.position - transform.position + new Vector3(0, 0);
+        Vector2 dir = player.transform.position - transform.position;
         var hit = Physics2D.Raycast(transform.position, dir.normalized, 15f, ai_settings.cheking_layers);
         if (!hit.collider)
         {
@@ -299,7 +299,7 @@ public class AIBase : MonoBehaviour
         for (; cheking; cheking = false)
         {
             float range = player_noticed ? ai_settings.visibility_range : ai_settings.cheking_ray_range;
-            Vector2 dir = player.transform.position - transform.position + new Vector3(0, 0);
+            Vector2 dir = player.transform.position - transform.position;
             // The ray is cast before the wait, so the verdict below uses a hit that is
             // cheking_player_interval seconds old.
             var hit = Physics2D.Raycast(transform.position, dir.normalized, range, ai_settings.cheking_layers);

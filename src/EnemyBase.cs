@@ -126,7 +126,7 @@ public class EnemyBase : MonoBehaviour
                 yield return null;
                 break;
             }
-            Vector2 dir = player.transform.position - transform.position + new Vector3(0,0);
+            Vector2 dir = player.transform.position - transform.position;
             // The first collider on layerMask within see_zone must be the target. Anything in
             // between breaks the chase.
             RaycastHit2D hit = Physics2D.Raycast(transform.position, dir.normalized, enemyItem.see_zone, layerMask);
@@ -508,7 +508,7 @@ public class EnemyBase : MonoBehaviour
     /// </summary>
     public virtual bool FaskChek()
     {
-        Vector2 dir = player.transform.position - transform.position + new Vector3(0, 0);
+        Vector2 dir = player.transform.position - transform.position;
         RaycastHit2D hit = Physics2D.Raycast(transform.position, dir.normalized, enemyItem.see_zone, layerMask);
 
         Debug.DrawLine(transform.position, dir.normalized, Color.green);

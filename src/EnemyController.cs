@@ -133,7 +133,7 @@ public class EnemyController : MonoBehaviour, Ienemy
                 yield return null;
                 break;
             }
-            Vector2 dir = player.transform.position - transform.position + new Vector3(0, 0);
+            Vector2 dir = player.transform.position - transform.position;
             RaycastHit2D hit = Physics2D.Raycast(transform.position, dir.normalized, enemyItem.see_zone, layerMask);
             Debug.DrawRay(transform.position, dir.normalized, Color.red);
             if (hit.collider != null)
@@ -517,7 +517,7 @@ public class EnemyController : MonoBehaviour, Ienemy
     /// </summary>
     private bool FaskChek()
     {
-        Vector2 dir = player.transform.position - transform.position + new Vector3(0, 0);
+        Vector2 dir = player.transform.position - transform.position;
         RaycastHit2D hit = Physics2D.Raycast(transform.position, dir.normalized, enemyItem.see_zone, layerMask);
 
         Debug.DrawLine(transform.position, dir.normalized, Color.green);
